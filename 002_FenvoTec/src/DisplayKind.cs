@@ -1,0 +1,8 @@
+/// <summary>
+/// Display is zero, so the default is shown, not hidden.
+/// </summary>
+public enum DisplayKind
+{
+	Display,
+	Hide
+}

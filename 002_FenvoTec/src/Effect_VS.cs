@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Create does nothing; any behaviour comes from UIControl alone.
+/// </summary>
+public class Effect_VS : UIControl {
+	protected override void Create()
+	{
+	
+	}
+}

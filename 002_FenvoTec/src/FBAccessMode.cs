@@ -1,0 +1,8 @@
+/// <summary>
+/// FBDynamic is zero and so the default mode.
+/// </summary>
+public enum FBAccessMode
+{
+	FBDynamic,
+	FBFixed
+}

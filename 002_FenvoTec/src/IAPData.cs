@@ -1,0 +1,5 @@
+public class IAPData
+{
+  public R_ShopItem m_ItemData;
+  public bool m_IsOpen;
+}

@@ -1,0 +1,37 @@
+using System;
+using UnityEngine;
+
+public abstract class UIContainerItem : MonoBehaviour
+{
+	protected object _data;
+
+	protected System.Delegate[] _delegates;
+
+	public object Data
+	{
+		get
+		{
+			return _data;
+		}
+		set
+		{
+			// Every assignment calls Refresh, even when the value is unchanged.
+			_data = value;
+			Refresh();
+		}
+	}
+
+	public System.Delegate[] Delegates
+	{
+		set
+		{
+			_delegates = value;
+		}
+	}
+
+	protected abstract void Awake();
+
+	public abstract void DelegateProcess();
+
+	protected abstract void Refresh();
+}
