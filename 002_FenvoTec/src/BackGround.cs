@@ -2,30 +2,6 @@ using System.Runtime.InteropServices;
 
 
 
-/// <summary>
-/// 背景模式枚舉
-/// </summary>
-public enum BackGroundType
-{
-	/// <summary>
-	/// The order matters: PicType casts these enum values directly to background IDs, so Main is ID
-	/// 0.
-	/// </summary>
-	Main,			// 主頁
-    Login,          // 登入
-	Shop,			// 購物
-	PowerInfo,		// 戰力
-	RankInfo,		// 排行
-	Setting,		// 系統
-	Select,			// 輪抽
-	Custom,			// 特訓
-	PowerGot,		// 打人
-	Challenge,		// 挑戰
-	Record,			// 實況
-}
-
-
-
 public class BackGroundData
 {
 	public ushort ID;			// 背景ID

@@ -134,7 +134,7 @@ public class CompressProcess
     /// <param name="bytes"></param>
     /// <param name="outputDir"></param>
     /// <returns></returns>
-    public static System.Collections.IEnumerable Decompress(byte[] bytes, string outputDir)
+    public static IEnumerable<string> Decompress(byte[] bytes, string outputDir)
     {
         string basePath = Path.GetFullPath(outputDir + Path.DirectorySeparatorChar);
         using (MemoryStream memoryStream = new MemoryStream(bytes))

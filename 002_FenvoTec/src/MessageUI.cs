@@ -25,6 +25,12 @@ public class MessageUI : UIController, IUIPrefab
     this.Show();
   }
 
+  /// <summary>Move is the only style, the floating message MessageShow(string) gives.</summary>
+  public void MessageShow(string iStr, eMessageUIType iType)
+  {
+    this.MessageShow(iStr);
+  }
+
   private IEnumerator ShowStr()
   {
     while (!this.IsReady)

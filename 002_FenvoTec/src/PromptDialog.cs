@@ -174,7 +174,7 @@ public class PromptDialog
     /// 找到填入 owner 的視窗並消除。
     /// </summary>
     /// <param name="owner">Owner.</param>
-    public void HideMessageAsk(object owner) {
+    public void HideMessageAsk(object owner = null) {
         if (owner == null) {
             HideMessage(UIStation.Class<CommonUI>());
         } else {

@@ -87,6 +87,15 @@ public class UIContainer : MonoBehaviour {
 		_toBoundary[2].localPosition = left;
 	}
 	
+	/// <summary>
+	/// Extent of the added items from the boundary markers: width to the rightmost item, height
+	/// down to the lowest one.
+	/// </summary>
+	public Vector2 GetBoundSize(){
+		return new Vector2(_toBoundary[1].localPosition.x - _toBoundary[0].localPosition.x,
+			_toBoundary[0].localPosition.y - _toBoundary[2].localPosition.y);
+	}
+	
 	public void Refresh(){
 		// Added items get objects only here or when the clip moves.
 		onClippingMoved(_panel);

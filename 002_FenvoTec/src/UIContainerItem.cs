@@ -34,4 +34,14 @@ public abstract class UIContainerItem : MonoBehaviour
 	public abstract void DelegateProcess();
 
 	protected abstract void Refresh();
+
+	protected static void GetObject<T>(Transform parent, string path, out T output) where T : Component
+	{
+		UIControl.GetObject(parent, path, out output);
+	}
+
+	protected static void GetObject(Transform parent, string path, out GameObject output)
+	{
+		UIControl.GetObject(parent, path, out output);
+	}
 }

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks a class that does ongoing work.
+/// </summary>
+public interface IProcess
+{
+}

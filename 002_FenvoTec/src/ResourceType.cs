@@ -1,0 +1,13 @@
+/// <summary>
+/// Kind of a file asked of ResourceStation.
+/// </summary>
+public enum ResourceType
+{
+    FILE,
+    Sound,
+    NoitfyData,
+    Character,
+    Weapon,
+    Animation,
+    Particle,
+}

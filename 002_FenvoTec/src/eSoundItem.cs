@@ -1,0 +1,37 @@
+/// <summary>
+/// Sounds the game plays; each value is the ID of its row in the sound table.
+/// </summary>
+public enum eSoundItem
+{
+    MAIN = 1,
+    STANDBY,
+    BATTLE,
+    CLICK,
+    BACK,
+    OPEN_PUBLIC,
+    OPEN_PRIVATE,
+    TOUCH_CHARACTER,
+    TOUCH_COMPANION,
+    BGM_LOBBY,
+    BGM_BATTLE,
+    SE_1788,
+    SE_Count,
+    SE_GetCoin,
+    SE_LvUp,
+    SE_NoCoin,
+    SE_SkillUp,
+    SE_VS,
+    SE_Clear,
+    SE_choose,
+    SE_delete,
+    SE_locking,
+    AnswerClick,
+    AnswerCountdown,
+    AnswerError,
+    AnswerLastSuccess,
+    AnswerOK,
+    ClikSound,
+    QueenSelected,
+    QueenUnselected,
+    ShowDialog,
+}

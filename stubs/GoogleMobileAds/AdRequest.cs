@@ -1,0 +1,18 @@
+// Stand-in for the Google Mobile Ads SDK's AdRequest and its Builder.
+namespace GoogleMobileAds.Api
+{
+	public class AdRequest
+	{
+		AdRequest()
+		{
+		}
+
+		public class Builder
+		{
+			public AdRequest Build()
+			{
+				return new AdRequest();
+			}
+		}
+	}
+}
