@@ -186,6 +186,27 @@ public sealed class App
     }
 
     /// <summary>
+    /// 掛載協程用的元件，第一次取用時加到 Objects 上
+    /// </summary>
+    public static MonoBehaviour Behaviour
+    {
+        get
+        {
+            if (_behaviour == null)
+            {
+                GameObject host = (Instance != null) ? Instance._goObjects : new GameObject("AppBehaviour");
+                _behaviour = host.AddComponent<BehaviourHost>();
+            }
+            return _behaviour;
+        }
+    }
+    private static MonoBehaviour _behaviour;
+
+    private sealed class BehaviourHost : MonoBehaviour
+    {
+    }
+
+    /// <summary>
     ///  ＦＩＴ螢幕大小計算後的倍數
     /// </summary>
     public static float FitScrrenScale

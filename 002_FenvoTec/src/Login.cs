@@ -13,6 +13,7 @@ public class Login
         Normal,     // 一般帳號
         Facebook,   // FB 帳號
         Social,     // 社交帳號(Twitter, Yahoo 等)
+        CST = Normal,   // 自有帳號系統（一般帳號的另一個名稱）
     }
 
     // 登入畫面會等待 FB 授權的秒數，由於 10 秒還在等待 FB 的通知進遊戲應該有問題了，這時要允許重新登入，否則玩家會卡住

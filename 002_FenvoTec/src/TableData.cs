@@ -24,6 +24,19 @@ public class TableData
         return value;
     }
 
+    /// <summary>
+    /// Returns default(T) when the key is missing, and logs the miss when logMissing is set.
+    /// </summary>
+    public static T GetData<T>(int indexKey, bool logMissing)
+    {
+        T value;
+        if (!TableField<T>.GetValue(indexKey, out value) && logMissing)
+        {
+            CommonFunction.DebugError(string.Format("表格 {0} 沒有編號 {1} 的資料", typeof(T).Name, indexKey));
+        }
+        return value;
+    }
+
     public static bool GetTable<T>(out TableField<T> value)
     {
         return TableField<T>.GetValue(out value);

@@ -67,7 +67,7 @@ public class UI_024 : UIControl
 
 
         //確認不會有目前金幣數量+兌換後金幣數量超過金幣數量上限的情況
-        if ((PlayerControl.CurrentControl.PlayerData.Coin + tempCoinNum * 1680) > 99999999999)
+        if ((PlayerControl.CurrentControl.PlayerData.Coin + (ulong)tempCoinNum * 1680) > 99999999999)
         {
             UIStation.Class<MessageUI>().MessageShow("金幣超出上限");
             return;

@@ -84,8 +84,7 @@ public static class Driver
 			Console.WriteLine("type: no active input at " + path);
 			return false;
 		}
-		input.value = text;
-		input.Submit();
+		input.Submit(text);
 		return true;
 	}
 

@@ -41,7 +41,7 @@ public static class FB
 		raw["user_id"] = TestUserId;
 		raw["access_token"] = TestToken;
 		raw["granted_permissions"] = permissions == null ? new List<string>() : new List<string>(permissions);
-		Deliver(callback, Facebook.Unity.Result.Success(ToJson(raw)));
+		Deliver(callback, FacebookResult.Success(ToJson(raw)));
 	}
 
 	public static void Logout()
@@ -59,7 +59,7 @@ public static class FB
 	{
 		if (!IsLoggedIn)
 		{
-			Deliver(callback, Facebook.Unity.Result.Failure("尚未登入 Facebook"));
+			Deliver(callback, FacebookResult.Failure("尚未登入 Facebook"));
 			return;
 		}
 
@@ -94,22 +94,22 @@ public static class FB
 		}
 		else
 		{
-			Deliver(callback, Facebook.Unity.Result.Failure("不支援的查詢：" + query));
+			Deliver(callback, FacebookResult.Failure("不支援的查詢：" + query));
 			return;
 		}
-		Deliver(callback, Facebook.Unity.Result.Success(ToJson(raw)));
+		Deliver(callback, FacebookResult.Success(ToJson(raw)));
 	}
 
 	public static void ShareLink(Uri contentURL, string contentTitle, string contentDescription, Uri photoURL, FacebookDelegate<IShareResult> callback)
 	{
 		if (!IsLoggedIn)
 		{
-			Deliver(callback, Facebook.Unity.Result.Failure("尚未登入 Facebook"));
+			Deliver(callback, FacebookResult.Failure("尚未登入 Facebook"));
 			return;
 		}
 		Dictionary<string, object> raw = new Dictionary<string, object>();
 		raw["postId"] = string.Format("{0}_{1}", UserId, ++_lastObjectId);
-		Deliver(callback, Facebook.Unity.Result.Success(ToJson(raw)));
+		Deliver(callback, FacebookResult.Success(ToJson(raw)));
 	}
 
 	/// <summary>The friend picker of the test user offers nobody, so a request without recipients comes back with an empty "to" list.</summary>
@@ -117,16 +117,16 @@ public static class FB
 	{
 		if (!IsLoggedIn)
 		{
-			Deliver(callback, Facebook.Unity.Result.Failure("尚未登入 Facebook"));
+			Deliver(callback, FacebookResult.Failure("尚未登入 Facebook"));
 			return;
 		}
 		Dictionary<string, object> raw = new Dictionary<string, object>();
 		raw["request"] = string.Format("{0}_{1}", UserId, ++_lastObjectId);
 		raw["to"] = to == null ? new List<string>() : new List<string>(to);
-		Deliver(callback, Facebook.Unity.Result.Success(ToJson(raw)));
+		Deliver(callback, FacebookResult.Success(ToJson(raw)));
 	}
 
-	static void Deliver<T>(FacebookDelegate<T> callback, Result result) where T : IResult
+	static void Deliver<T>(FacebookDelegate<T> callback, FacebookResult result) where T : IResult
 	{
 		if (callback != null)
 			callback((T)(IResult)result);

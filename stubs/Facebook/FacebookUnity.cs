@@ -51,9 +51,9 @@ namespace Facebook.Unity
 	{
 	}
 
-	internal sealed class Result : ILoginResult, IGraphResult, IShareResult, IAppRequestResult
+	internal sealed class FacebookResult : ILoginResult, IGraphResult, IShareResult, IAppRequestResult
 	{
-		Result(string rawResult, string error)
+		FacebookResult(string rawResult, string error)
 		{
 			RawResult = rawResult;
 			Error = error;
@@ -62,14 +62,14 @@ namespace Facebook.Unity
 		public string Error { get; private set; }
 		public string RawResult { get; private set; }
 
-		public static Result Success(string rawResult)
+		public static FacebookResult Success(string rawResult)
 		{
-			return new Result(rawResult, null);
+			return new FacebookResult(rawResult, null);
 		}
 
-		public static Result Failure(string error)
+		public static FacebookResult Failure(string error)
 		{
-			return new Result(string.Empty, error);
+			return new FacebookResult(string.Empty, error);
 		}
 	}
 }

@@ -57,12 +57,12 @@ namespace UnityEngine
 		{
 			if (_finished) return false;
 			if (_wait is WaitForEndOfFrame) return endOfFrame;
-			if (endOfFrame) return false;
+			if (endOfFrame || Time.frameCount <= _yieldFrame) return false;
 			if (_wait is WaitForSeconds) return Time.time >= _resumeTime;
 			if (_wait is WWW w) return w.isDone;
 			if (_wait is AsyncOperation op) return op.isDone;
 			if (_wait is Coroutine c) return c._finished;
-			return Time.frameCount > _yieldFrame;
+			return true;
 		}
 
 		internal void Step()

@@ -17,7 +17,7 @@ namespace UnityEngine
 		static readonly List<KeyValuePair<Object, float>> _destroys = new List<KeyValuePair<Object, float>>();
 		static readonly Stopwatch _clock = Stopwatch.StartNew();
 		static double _lastFrame;
-		static bool _dirty;
+		static bool _dirty, _quitSent;
 
 		class InvokeEntry
 		{
@@ -63,6 +63,7 @@ namespace UnityEngine
 			AssetBundle.UnloadAllBundles();
 			PlayerPrefs.Clear();
 			Application._quitRequested = false;
+			_quitSent = false;
 			Time.timeScale = 1f;
 			Time.frameCount = 0;
 			Time.time = 0f;
@@ -84,6 +85,8 @@ namespace UnityEngine
 			}
 		}
 
+		// One frame: Start for new behaviours, Update, coroutines, Invokes, LateUpdate, end-of-frame coroutines,
+		// delayed Destroys; after Application.Quit, OnApplicationQuit once.
 		public static void Frame()
 		{
 			double now = _clock.Elapsed.TotalSeconds;
@@ -107,6 +110,11 @@ namespace UnityEngine
 			StepCoroutines(true);
 			RunDestroys();
 			if (_dirty) Compact();
+			if (Application._quitRequested && !_quitSent)
+			{
+				_quitSent = true;
+				SendToAll("OnApplicationQuit");
+			}
 		}
 
 		static bool Runs(MonoBehaviour mb)
@@ -335,7 +343,8 @@ namespace UnityEngine
 			_dirty = true;
 		}
 
-		// Sent to every live behaviour, like Unity does when the app pauses, resumes or quits.
+		// Sent to every live behaviour on an active object, as Unity does when the app pauses or resumes
+		// (the host calls SendToAll("OnApplicationPause", true/false)).
 		public static void SendToAll(string message, object value = null)
 		{
 			foreach (MonoBehaviour mb in _behaviours.ToArray())
@@ -346,30 +355,32 @@ namespace UnityEngine
 	// Unity's message methods, found by name on the type or a base type (any access), most derived first.
 	static class Messages
 	{
-		static readonly Dictionary<(Type, string), MethodInfo> _cache = new Dictionary<(Type, string), MethodInfo>();
+		static readonly Dictionary<(Type, string, bool), MethodInfo> _cache = new Dictionary<(Type, string, bool), MethodInfo>();
 
-		static MethodInfo Find(Type type, string name)
+		// Engine events take no argument; messages take none or one.
+		static MethodInfo Find(Type type, string name, bool withArgument)
 		{
-			if (_cache.TryGetValue((type, name), out MethodInfo found)) return found;
+			if (_cache.TryGetValue((type, name, withArgument), out MethodInfo found)) return found;
 			for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 			{
 				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (m.Name == name && m.GetParameters().Length <= 1 && !m.IsGenericMethodDefinition)
+					if (m.Name == name && m.GetParameters().Length <= (withArgument ? 1 : 0) && !m.IsGenericMethodDefinition)
 					{
 						found = m;
 						break;
 					}
 				if (found != null) break;
 			}
-			_cache[(type, name)] = found;
+			_cache[(type, name, withArgument)] = found;
 			return found;
 		}
 
-		public static void Call(MonoBehaviour mb, string name) { Send(mb, name, null); }
+		public static void Call(MonoBehaviour mb, string name) { Invoke(mb, Find(mb.GetType(), name, false), null); }
 
-		public static bool Send(MonoBehaviour mb, string name, object value)
+		public static bool Send(MonoBehaviour mb, string name, object value) { return Invoke(mb, Find(mb.GetType(), name, true), value); }
+
+		static bool Invoke(MonoBehaviour mb, MethodInfo m, object value)
 		{
-			MethodInfo m = Find(mb.GetType(), name);
 			if (m == null) return false;
 			ParameterInfo[] ps = m.GetParameters();
 			object[] args = null;

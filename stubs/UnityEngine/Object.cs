@@ -9,8 +9,8 @@ namespace UnityEngine
 	public class Object
 	{
 		static int _nextId;
-		internal int _id = ++_nextId;
-		internal static int NextId() { return ++_nextId; }
+		internal int _id = NextId();
+		internal static int NextId() { return System.Threading.Interlocked.Increment(ref _nextId); }
 		string _name;
 		internal bool _destroyed;
 

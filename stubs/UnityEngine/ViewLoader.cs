@@ -16,7 +16,7 @@
 // Object names may contain spaces; only " | " separates components. A component name is a type's simple (or full)
 // name, looked up over all loaded assemblies. Members may be public or private fields or properties, of the type or
 // a base type. A value is read by the member's type: string, number, bool, enum (name), Vector2/Vector3 "x,y,z",
-// Color "r,g,b[,a]", GameObject/Transform/Component reference (a Component member gets the referenced object's
+// Vector4 "x,y,z,w", Color "r,g,b[,a]", GameObject/Transform/Component reference (a Component member gets the referenced object's
 // component of that type), or an array/List of those, items separated by ','.
 // Components of a view get constructed, but no Awake runs until the view is instantiated.
 using System;
@@ -128,6 +128,37 @@ namespace UnityEngine
 		static Type FindType(string name)
 		{
 			if (_types.TryGetValue(name, out Type found)) return found;
+			found = Search(name);
+			if (found == null)
+			{
+				LoadReferencedAssemblies();
+				found = Search(name);
+			}
+			if (found != null) _types[name] = found;
+			return found;
+		}
+
+		// An assembly whose types no code has touched yet (NGUI, say) is not loaded; load what loaded ones reference.
+		static void LoadReferencedAssemblies()
+		{
+			var seen = new HashSet<string>();
+			var queue = new Queue<Assembly>(AppDomain.CurrentDomain.GetAssemblies());
+			while (queue.Count > 0)
+			{
+				Assembly asm = queue.Dequeue();
+				if (!seen.Add(asm.FullName) || asm.FullName.StartsWith("System") || asm.FullName.StartsWith("Microsoft")) continue;
+				foreach (AssemblyName reference in asm.GetReferencedAssemblies())
+				{
+					if (seen.Contains(reference.FullName)) continue;
+					try { queue.Enqueue(Assembly.Load(reference)); }
+					catch (Exception) { }
+				}
+			}
+		}
+
+		static Type Search(string name)
+		{
+			Type found = null;
 			foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
 			{
 				Type[] types;
@@ -141,7 +172,6 @@ namespace UnityEngine
 					}
 				if (found != null) break;
 			}
-			if (found != null) _types[name] = found;
 			return found;
 		}
 
@@ -194,6 +224,11 @@ namespace UnityEngine
 			{
 				float[] v = Floats(value, 3);
 				return type == typeof(Vector3) ? (object)new Vector3(v[0], v[1], v[2]) : new Vector2(v[0], v[1]);
+			}
+			if (type == typeof(Vector4))
+			{
+				float[] v = Floats(value, 4);
+				return new Vector4(v[0], v[1], v[2], v[3]);
 			}
 			if (type == typeof(Color))
 			{

@@ -1,0 +1,7 @@
+/// <summary>
+/// Something the login screen waits for before it opens.
+/// </summary>
+public interface ILoginDependency
+{
+    bool IsLoginDataReady { get; }
+}
