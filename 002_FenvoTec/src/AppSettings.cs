@@ -109,6 +109,13 @@ public class AppSettings : ScriptableObject
     public static bool MailFlag { get; private set; }
 
     /// <summary>
+    /// Read by HomeBanner: whether the home banner is off, and the update number it remembers the
+    /// banner by. The settings file holds neither, so both keep their defaults.
+    /// </summary>
+    public static bool DAREN_BANNER_DISABLED { get; private set; }
+    public static int ShortUpdateNumber { get; private set; }
+
+    /// <summary>
     /// MainVersion 113 with FTP 2720 gives "Ver 1.13-2720". The minor part is not zero-padded, so
     /// 105 gives "1.5".
     /// </summary>

@@ -26,6 +26,7 @@ public class QueenLoadingUI : UIController, IUIPrefab
     this._loadingData.OnUpdate -= new Action(this.OnUpdate);
     if (!this.Visible)
       return;
+    this._loadingData.OnUpdate += new Action(this.OnUpdate);
     this._loadingData.DoUpdate();
   }
 

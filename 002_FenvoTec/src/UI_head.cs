@@ -136,6 +136,7 @@ public class UI_head : UIControl
             if (i == 0)
             {
                 Extension.FindChild(m_HeadIconTransList[i], "BOD_019").gameObject.SetActive(true);
+                m_NowSelectIconID = iconIDs[i];
             }
             m_HeadIconTransList[i].GetComponent<HeadIconData>().m_ID = iconIDs[i];
             m_HeadIconTransList[i].SetActive(true);

@@ -8,6 +8,11 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		string assets = Path.Combine(ServerSetup.FindProjectDir(), "002_FenvoTec", "Assets");
+		if (args.Length > 0 && args[0] == "--make-packs")
+		{
+			PackMaker.Make(assets);
+			return 0;
+		}
 		FileServer files = ServerSetup.StartFileServer(assets);
 		GameServer game = ServerSetup.StartGameServer(assets);
 		Console.WriteLine("file server: " + files.BaseUrl + "  game server: " + game.Address + ":" + game.Port);
