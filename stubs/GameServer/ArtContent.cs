@@ -4,7 +4,7 @@
 //   UI/<X>.unity3d        UI/Prefabs/<X>.prefab          the view text as it is
 //   Manifest/<X>.bin      Manifest/<X>.txt               LZMA-alone of the text
 //   Dat/<name>.bin        Dat/<name>.txt                 LZMA-alone of the binary records (TableText)
-//   Atlas/<X>.o, Font/<X>.o, Sound/<X>.unity3d           the file as it is
+//   Atlas/<X>.o, Font/<X>.o, Sound/<X>.unity3d, Image/<X>.bin   the file as it is
 // Every listed file travels LZMA-alone of its on-disk form, as a pack entry does; CommonFunction.FileWriteUncompressAllBytes
 // decodes it once. The content version is the number in _ART/Version.txt: UpdateList.xml lists every file with that version.
 using System;
@@ -37,6 +37,7 @@ public class ArtContent
 		AddFiles(files, "Atlas", "*.o", "Atlas/", ".o");
 		AddFiles(files, "Font", "*.o", "Font/", ".o");
 		AddFiles(files, "Sound", "*.unity3d", "Sound/", ".unity3d");
+		AddFiles(files, "Image", "*.bin", "Image/", ".bin");
 		files.Sort(StringComparer.Ordinal);
 		return files;
 	}
@@ -103,6 +104,7 @@ public class ArtContent
 		else if ((folder == "Manifest" || folder == "Dat") && ext == ".bin") source = folder + "/" + name + ".txt";
 		else if ((folder == "Atlas" || folder == "Font") && ext == ".o") source = clientPath;
 		else if (folder == "Sound" && ext == ".unity3d") source = clientPath;
+		else if (folder == "Image" && ext == ".bin") source = clientPath;
 		else return null;
 		string full = Path.GetFullPath(Path.Combine(_root, source));
 		return full.StartsWith(_root + Path.DirectorySeparatorChar, StringComparison.Ordinal) ? full : null;

@@ -57,6 +57,9 @@ namespace UnityEngine
 		{
 			try
 			{
+				// This machine has no network but its own loopback: other hosts fail as an offline phone's would.
+				if (!new Uri(address).IsLoopback)
+					throw new HttpRequestException("Network is unreachable: " + new Uri(address).Host);
 				var request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, address);
 				if (postData != null)
 				{

@@ -1,13 +1,12 @@
-using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
 
 public class UITests
 {
-	// Starts the program with the given screens' bundles (copies of their views) and the blank atlases of
-	// their rows in GlobalData.AtlasList in its persistent folder; the start stalls before the downloads,
-	// with UIStation awake.
+	// Starts the program with the given screens' bundles (copies of their views) and blank atlases for
+	// their GlobalData.AtlasList rows in its persistent folder. No file server runs, so the start stays
+	// at its downloads while UIStation serves the screens.
 	static void StartWithScreens(params string[] types)
 	{
 		string dir = TestEnv.NewFolder();
