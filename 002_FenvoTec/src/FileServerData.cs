@@ -4,6 +4,15 @@ using UnityEngine;
 public class FileServerData
 {  
     public string IP;
+
+    /// <summary>
+    /// Name the older FileIPUI lists and saves as DEBUG_FILE_IP; StartConfigUI saves the IP under that
+    /// key, so the name of a server is its IP.
+    /// </summary>
+    public string Name
+    {
+        get { return IP; }
+    }
 }
 
 	public class ResourceProviderDispatcher

@@ -30,12 +30,12 @@ public class NotifyResource : UnitySingletonPersistent<NotifyResource>, IWWWObse
 		if (process.error != null)
 		{
 			CommonFunction.DebugMsg($"WWWReturn Error!!!\n{process.error}");
-			TCommon.UnloadAssetBundle(process.www, process.assetBundle, close: true);
+			TCommon.UnloadAssetBundle(process.www, process.assetBundle, isUloadImmediate: true);
 			return;
 		}
 		if (process.assetBundle == null)
 		{
-			TCommon.UnloadAssetBundle(process.www, process.assetBundle, close: true);
+			TCommon.UnloadAssetBundle(process.www, process.assetBundle, isUloadImmediate: true);
 			return;
 		}
 		string fileNameWithoutExtension = Path.GetFileNameWithoutExtension(process.url);

@@ -17,4 +17,10 @@ public class R_Push
 	public byte Week;
 	public byte Hour;
 	public byte Minute;
+	/// <summary>
+	/// Fields of the newer push table that EtceteraPlugin reads: the R_Time row of the schedule, and
+	/// how many minutes before it the notice is shown. No table of this version loads R_Push.
+	/// </summary>
+	public ushort TimeID;
+	public byte aheadMinute;
 }

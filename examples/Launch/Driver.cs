@@ -27,40 +27,38 @@ public static class Driver
 		return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 	}
 
-	/// <summary>The first active object whose full path is PATH or ends with "/PATH".</summary>
+	/// <summary>The first active object whose full path is PATH or ends with "/PATH"; "PATH#N" takes the N-th such object.</summary>
 	public static GameObject Find(string path)
 	{
+		int nth = 1;
+		int mark = path.LastIndexOf('#');
+		if (mark > 0 && int.TryParse(path.Substring(mark + 1), out nth))
+		{
+			path = path.Substring(0, mark);
+		}
+		List<GameObject> found = new List<GameObject>();
 		foreach (GameObject root in EngineHost.Roots)
 		{
-			GameObject found = Find(root.transform, path);
-			if (found != null)
-			{
-				return found;
-			}
+			Find(root.transform, path, found);
 		}
-		return null;
+		return nth >= 1 && nth <= found.Count ? found[nth - 1] : null;
 	}
 
-	private static GameObject Find(Transform t, string path)
+	private static void Find(Transform t, string path, List<GameObject> found)
 	{
 		if (!t.gameObject.activeInHierarchy)
 		{
-			return null;
+			return;
 		}
 		string full = PathOf(t);
 		if (full == path || full.EndsWith("/" + path, StringComparison.Ordinal))
 		{
-			return t.gameObject;
+			found.Add(t.gameObject);
 		}
 		foreach (Transform child in t)
 		{
-			GameObject found = Find(child, path);
-			if (found != null)
-			{
-				return found;
-			}
+			Find(child, path, found);
 		}
-		return null;
 	}
 
 	public static bool Click(string path)

@@ -9,6 +9,10 @@ namespace QuataTro.MovieView
 		/// </summary>
 		DownloadFailed = 100, // ダウンロード中の失敗
 		StartQuestion, // 質問開始
+		/// <summary>
+		/// The player could not be made ready for the movie (UnityMovieView gives up after its retries).
+		/// </summary>
+		PlayerError,
 	}
 
 	public interface MovieViewInterface {
