@@ -82,8 +82,9 @@ public partial class GameServer
 		{
 			result = LoginSpecialCharacter;
 		}
-		else if (password.Length < 4 || player != null && type != FacebookAccount && player.Password != password)
+		else if (type != FacebookAccount && (password.Length < 4 || player != null && player.Password != password))
 		{
+			// For a Facebook account 1 means "no such account" and makes the client sign in to Facebook again.
 			result = LoginWrongPassword;
 		}
 		if (result != LoginOk)

@@ -152,6 +152,10 @@ public partial class GameServer
 			{
 				return;
 			}
+			catch (InvalidOperationException)
+			{
+				return;
+			}
 			Connection c;
 			lock (_lock)
 			{
@@ -226,6 +230,10 @@ public partial class GameServer
 			catch (FormatException e)
 			{
 				c.Log(kind + " bad payload, ignored: " + e.Message);
+			}
+			catch (Exception e)
+			{
+				c.Log(kind + " failed: " + e);
 			}
 		}
 	}

@@ -172,7 +172,7 @@ public class ContentTests
 
 	private static void StartToLogin(string persistent, string dir)
 	{
-		Driver.Start(TestEnv.ProjectDir, persistent, Path.Combine(dir, "cache"));
+		TestEnv.Start(persistent, Path.Combine(dir, "cache"));
 		for (int i = 0; i < 60 && !(UIStation.Exist<LoginUI>() && UIStation.Class<LoginUI>().Visible); i++)
 		{
 			EngineHost.Run(0.5f);

@@ -1,4 +1,6 @@
 using System.IO;
+using System.Reflection;
+using UnityEngine;
 using Xunit;
 
 // The engine stand-in is one process-wide scene, so tests run one at a time.
@@ -24,5 +26,17 @@ public static class TestEnv
 		string dir = Path.Combine(Path.GetTempPath(), "game-test-" + System.Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
 		return dir;
+	}
+
+	/// <summary>
+	/// Starts the program as a phone would, in a fresh app: the game's own singletons outlive
+	/// EngineHost.Reset in one process, so they are cleared first.
+	/// </summary>
+	public static GameObject Start(string persistent, string cache)
+	{
+		typeof(UnitySingletonPersistent<GameEventManager>).GetField("_applicationIsQuitting", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		ClientTask.DestroyInstance();
+		Login.DestroyInstance();
+		return Driver.Start(ProjectDir, persistent, cache);
 	}
 }

@@ -1,6 +1,8 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -43,6 +45,10 @@ public class ProtocolTests
 		return log.ToString();
 	}
 
+	/// <summary>
+	/// The game's own singletons outlive EngineHost.Reset, and a destroyed GameEventManager stays null for good;
+	/// a full start after other tests needs them as a fresh process has them.
+	/// </summary>
 	[Fact]
 	public void AFrameIsHeaderLengthKindsAndPayloadAllMasked()
 	{
@@ -105,7 +111,7 @@ public class ProtocolTests
 	public void AnUnknownKindIsLoggedAndTheNextMessageStillHandled()
 	{
 		string dir = TestEnv.NewFolder();
-		Driver.Start(TestEnv.ProjectDir, Path.Combine(dir, "persistent"), Path.Combine(dir, "cache"));
+		TestEnv.Start(Path.Combine(dir, "persistent"), Path.Combine(dir, "cache"));
 		EngineHost.Run(0.3f);
 		PlayerControl.InitControl(new GameObject("Client"));
 		PlayerPacket packet = PlayerControl.CurrentControl.PlayerPacket;
@@ -122,5 +128,51 @@ public class ProtocolTests
 		Assert.Contains("沒有設定協定接口 Protocol_9_9()", errors[0]);
 		Assert.Equal(3, PlayerControl.CurrentControl.PlayerData.ServerNo);
 		Assert.Equal(5, PlayerControl.CurrentControl.PlayerData.ServerFlow);
+	}
+
+	[Fact]
+	public void EachLoginResultShowsItsText()
+	{
+		string assets = Path.Combine(TestEnv.ProjectDir, "002_FenvoTec", "Assets");
+		FileServer files = ServerSetup.StartFileServer(assets);
+		GameServer game = ServerSetup.StartGameServer(assets);
+		try
+		{
+			string dir = TestEnv.NewFolder();
+			TestEnv.Start(Path.Combine(dir, "persistent"), Path.Combine(dir, "cache"));
+			Stopwatch clock = Stopwatch.StartNew();
+			while (!(LoginUI.ObjectInstance && LoginUI.ObjectInstance.Visible) && clock.Elapsed.TotalSeconds < 60)
+			{
+				EngineHost.Run(0.1f);
+			}
+			Assert.True(LoginUI.ObjectInstance && LoginUI.ObjectInstance.Visible, "no login screen");
+
+			Login.Instance.LoginAccountType = Login.AccountType.Normal;
+			PlayerPacket packet = PlayerControl.CurrentControl.PlayerPacket;
+			for (byte code = 0; code < CStr.LoginResult.Length; code++)
+			{
+				// As after C:1-1, the "connecting" loading is up when the answer comes.
+				Loading.Instance.Show(true, LoadingKind.ServerConnect);
+				Receive(packet, new MemoryStream(), Frame(1, 1, p => p.EncodeUInt8(code)));
+				packet.HandleAllProtocals();
+				EngineHost.Run(0.1f);
+				GameObject text = Driver.Find("UI_005(Clone)/L01");
+				if (code == 0 || code == 5)
+				{
+					// Success has no text; a duplicate login is retried quietly for its first 15 seconds.
+					Assert.Null(text);
+					continue;
+				}
+				Assert.NotNull(text);
+				Assert.Equal(CStr.LoginResult[code], text.GetComponent<UILabel>().text);
+				Assert.True(Driver.Click("UI_005(Clone)/B01(Clone)"));
+				EngineHost.Run(0.1f);
+			}
+		}
+		finally
+		{
+			game.Stop();
+			files.Stop();
+		}
 	}
 }

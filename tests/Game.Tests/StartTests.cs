@@ -8,7 +8,7 @@ public class StartTests
 	public void GameLaunchWakesTheStationsAndReadsConfig()
 	{
 		string dir = TestEnv.NewFolder();
-		Driver.Start(TestEnv.ProjectDir, Path.Combine(dir, "persistent"), Path.Combine(dir, "cache"));
+		TestEnv.Start(Path.Combine(dir, "persistent"), Path.Combine(dir, "cache"));
 		EngineHost.Run(0.3f);
 
 		Transform objects = App.goObjects.transform;

@@ -22,7 +22,7 @@ public class UITests
 		{
 			File.WriteAllBytes(Path.Combine(persistent, "Atlas", atlas + ".o"), new byte[0]);
 		}
-		Driver.Start(TestEnv.ProjectDir, persistent, Path.Combine(dir, "cache"));
+		TestEnv.Start(persistent, Path.Combine(dir, "cache"));
 		EngineHost.Run(0.2f);
 		Assert.NotNull(UIStation.Instance);
 	}
