@@ -44,7 +44,17 @@ public partial class GameServer
 		AddCommand("status", "connections and players", Status);
 		RegisterLogin();
 		RegisterPlayerData();
+		RegisterDuel();
+		RegisterChamber();
+		RegisterProfile();
+		RegisterShop();
 	}
+
+	// Each feature's file (GameServer.<Feature>.cs) registers its messages with On and its commands with AddCommand.
+	partial void RegisterDuel();
+	partial void RegisterChamber();
+	partial void RegisterProfile();
+	partial void RegisterShop();
 
 	public string Address { get; private set; }
 	public int Port { get; private set; }

@@ -2,7 +2,7 @@
 using System;
 using System.Collections.Generic;
 
-public class Player
+public partial class Player
 {
 	public const ulong CoinMax = 99999999999ul;
 	/// <summary>Seconds a pocket-money coin takes to come in (UI_main.AccumulateTimeBase, no skill bonus).</summary>
