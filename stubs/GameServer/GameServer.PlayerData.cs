@@ -13,6 +13,27 @@ public partial class GameServer
 	{
 		On(2, 9, OnGuideDone);
 		On(3, 4, OnGetPlayerData);
+		AddCommand("player", "player FBID NAME [COINS] [DIAMONDS] [LV]: a known Facebook player whose guides are done", AddPlayer);
+	}
+
+	/// <summary>A returning player: its character made, both guides done, the given balances.</summary>
+	private string AddPlayer(string[] args)
+	{
+		if (args.Length < 3)
+		{
+			return "usage: player FBID NAME [COINS] [DIAMONDS] [LV]";
+		}
+		Player p = new Player { Account = args[1], AccountType = FacebookAccount };
+		CreateCharacter(p, args[2]);
+		p.Coin = args.Length > 3 ? ulong.Parse(args[3]) : p.Coin;
+		p.Diamond = args.Length > 4 ? uint.Parse(args[4]) : p.Diamond;
+		p.Lv = args.Length > 5 ? ushort.Parse(args[5]) : p.Lv;
+		for (int sign = FirstGuide; sign <= LastGuide; sign++)
+		{
+			p.Signs[(sign - 1) / 8] |= (byte)(1 << (sign & 7));
+		}
+		_players[FacebookAccount + ":" + p.Account] = p;
+		return "player " + p.Account + " " + p.Name + ": card " + p.CardID;
 	}
 
 	/// <summary>3-4: u8 type. Pocket money: 3-4 (0, u32 coins taken) or (1), then 3-1 type 4 (pocket, seconds to full) and type 2 (coins).</summary>
