@@ -258,12 +258,7 @@ public partial class GameServer
 		}
 		c.Send(counts, 3, 3);
 
-		FrameWriter skills = new FrameWriter().U8(3).U8((byte)p.Skills.Count);
-		foreach (ushort id in p.Skills)
-		{
-			skills.U16(id);
-		}
-		c.Send(skills.U16(0).U32(0), 3, 3);
+		SendSkillData(c);
 
 		// No live show on.
 		c.Send(new FrameWriter().U8(0), 4, 1);
