@@ -889,8 +889,10 @@ public class ProtocolDecoder : MonoBehaviour
 					_stringBuffer.AppendFormat("永標索引={0}  永標數值={1}", nID, nValue);
 
 					ObtainTitle obtainTitle = CommonObject<ObtainTitle>.Object;
-					obtainTitle.ObtainSigns = _control.PlayerData.StaticSign.ReceiveSigns;
-					CommonObject<OrderedInvoke>.Object.Add(obtainTitle.ShowPrompt);
+					// Each queued prompt keeps its own message's new signs: the next 3-1 type 8 refills ReceiveSigns
+					// while this prompt waits behind another one.
+					List<int> obtainSigns = new List<int>(_control.PlayerData.StaticSign.ReceiveSigns);
+					CommonObject<OrderedInvoke>.Object.Add(() => { obtainTitle.ObtainSigns = obtainSigns; obtainTitle.ShowPrompt(); });
 					
 					// Sign id 1 also refreshes the shop tip, but only while the shop is visible.
 					if(nID == 1 && UIStation.Class<ShopUI>().Visible)

@@ -36,6 +36,13 @@ public class UI_ObtainTitle : UIControl
 		UpdateView();
 	}
 
+	// A prompt queued behind this one shows the screen again before it is unloaded; Create does not run then.
+	void OnEnable()
+	{
+		if (_obtainTitle != null)
+			UpdateView();
+	}
+
 	private void UpdateView()
 	{
 

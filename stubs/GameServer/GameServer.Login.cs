@@ -260,8 +260,7 @@ public partial class GameServer
 
 		SendSkillData(c);
 
-		// No live show on.
-		c.Send(new FrameWriter().U8(0), 4, 1);
+		SendLiveFlag(c);
 
 		FrameWriter mails = new FrameWriter().U8(2).U8((byte)Math.Min(p.Mails.Count, 255));
 		foreach (Mail m in p.Mails.Take(255))
@@ -287,7 +286,10 @@ public partial class GameServer
 			return;
 		}
 		c.Player.Entry = entry;
+		OnEntrySelected(c);
 	}
+
+	partial void OnEntrySelected(Connection c);
 
 	/// <summary>1-10: str FB name; no answer.</summary>
 	private void OnFBName(Connection c, FrameReader r)

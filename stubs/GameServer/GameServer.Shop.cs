@@ -15,7 +15,7 @@ public partial class GameServer
 	private ServerTable _skills;
 	private ServerTable _marquees;
 
-	private void RegisterShop()
+	partial void RegisterShop()
 	{
 		string dat = Path.Combine(ServerSetup.FindProjectDir(), "002_FenvoTec", "Assets", "_ART", "Dat");
 		_skills = ServerTable.Load(dat, "skill");
@@ -190,7 +190,7 @@ public partial class GameServer
 		{
 			return "usage: skill-guide ACCOUNT (a known player)";
 		}
-		p.Signs[(SkillGuide - 1) / 8] &= (byte)~(1 << (SkillGuide & 7));
+		p.Signs[(SkillGuide - 1) / 8] &= unchecked((byte)~(1 << (SkillGuide & 7)));
 		return p.Account + ": the skill guide shows at the next login";
 	}
 

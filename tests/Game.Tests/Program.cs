@@ -29,12 +29,15 @@ public static class TestEnv
 	}
 
 	/// <summary>
-	/// Starts the program as a phone would, in a fresh app: the game's own singletons outlive
-	/// EngineHost.Reset in one process, so they are cleared first.
+	/// Starts the program as a phone would, in a fresh app: the game's own statics outlive the
+	/// scene in one process, so the last start's scene goes first and then its statics.
 	/// </summary>
 	public static GameObject Start(string persistent, string cache)
 	{
+		EngineHost.Reset();
 		typeof(UnitySingletonPersistent<GameEventManager>).GetField("_applicationIsQuitting", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		typeof(LoadingUIModel).GetField("_view", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(DownloadModel).GetField("_view", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		ClientTask.DestroyInstance();
 		Login.DestroyInstance();
 		return Driver.Start(ProjectDir, persistent, cache);

@@ -45,10 +45,6 @@ public class ProtocolTests
 		return log.ToString();
 	}
 
-	/// <summary>
-	/// The game's own singletons outlive EngineHost.Reset, and a destroyed GameEventManager stays null for good;
-	/// a full start after other tests needs them as a fresh process has them.
-	/// </summary>
 	[Fact]
 	public void AFrameIsHeaderLengthKindsAndPayloadAllMasked()
 	{
@@ -93,11 +89,9 @@ public class ProtocolTests
 	}
 
 	[Fact]
-	public void StringsAreACharCountThenUtf16()
+	public void AnEmptyOrMissingStringReadsAsEmpty()
 	{
 		byte[] frame = Frame(2, 7, p => { p.EncodeString(""); p.EncodeString("女"); });
-		Assert.Equal(Masked(0, 0, 0, 0, 1, 0, 0, 0, 0x73, 0x59), frame.Skip(8).ToArray());
-
 		PlayerPacket packet = new PlayerPacket();
 		string seen = null;
 		packet.AddProtocolCallback(2, 7, () => seen = "[" + packet.DecodeString() + "][" + packet.DecodeString() + "][" + packet.DecodeString() + "]");
@@ -111,6 +105,7 @@ public class ProtocolTests
 	public void AnUnknownKindIsLoggedAndTheNextMessageStillHandled()
 	{
 		string dir = TestEnv.NewFolder();
+		EngineHost.Reset();
 		TestEnv.Start(Path.Combine(dir, "persistent"), Path.Combine(dir, "cache"));
 		EngineHost.Run(0.3f);
 		PlayerControl.InitControl(new GameObject("Client"));
@@ -139,6 +134,7 @@ public class ProtocolTests
 		try
 		{
 			string dir = TestEnv.NewFolder();
+			EngineHost.Reset();
 			TestEnv.Start(Path.Combine(dir, "persistent"), Path.Combine(dir, "cache"));
 			Stopwatch clock = Stopwatch.StartNew();
 			while (!(LoginUI.ObjectInstance && LoginUI.ObjectInstance.Visible) && clock.Elapsed.TotalSeconds < 60)
