@@ -5,16 +5,6 @@ using Xunit;
 
 public class DuelTests
 {
-	/// <summary>
-	/// A session whose start is not spoilt by the last one: EngineHost.Reset destroys the last session's
-	/// GameEventManager, whose OnDestroy marks its singleton as quitting, so it is done before TestEnv.Start clears that mark.
-	/// </summary>
-	static GameSession NewSession()
-	{
-		EngineHost.Reset();
-		return new GameSession();
-	}
-
 	/// <summary>Driver.Find, where "PATH#N/CHILD" takes CHILD below the N-th match of PATH.</summary>
 	static GameObject Find(string path)
 	{
@@ -71,7 +61,7 @@ public class DuelTests
 	[Fact]
 	public void ADuelRunsFromTheStagePickerToTheResultAndARematch()
 	{
-		using (GameSession game = NewSession())
+		using (GameSession game = new GameSession())
 		{
 			ToStagePicker(game, 500, 10, 1);
 			Assert.Equal("新手村", Text("Scroll View/Item1(Clone)/L01"));
@@ -122,7 +112,7 @@ public class DuelTests
 	[Fact]
 	public void AShortFeeIsPaidWithDiamonds()
 	{
-		using (GameSession game = NewSession())
+		using (GameSession game = new GameSession())
 		{
 			ToStagePicker(game, 50, 3, 1);
 			game.Click("Scroll View/Item1(Clone)");
@@ -140,7 +130,7 @@ public class DuelTests
 	[Fact]
 	public void TheKeeperPromptLeadsToADuelWithTheKeeper()
 	{
-		using (GameSession game = NewSession())
+		using (GameSession game = new GameSession())
 		{
 			ToStagePicker(game, 1000, 10, 2);
 			game.Click("Scroll View/Item1(Clone)#2");
@@ -156,7 +146,7 @@ public class DuelTests
 	[Fact]
 	public void TauntsGoBothWays()
 	{
-		using (GameSession game = NewSession())
+		using (GameSession game = new GameSession())
 		{
 			ToStagePicker(game, 500, 10, 1);
 			game.Click("Scroll View/Item1(Clone)");
@@ -178,7 +168,7 @@ public class DuelTests
 	[Fact]
 	public void TheFirstFightTutorialPlaysAgainstTheTutorWithoutTheServer()
 	{
-		using (GameSession game = NewSession())
+		using (GameSession game = new GameSession())
 		{
 			game.Game.Command("player " + GameSession.TestUser + " 小明 500 10 1");
 			game.Game.Command("duel-guide " + GameSession.TestUser);
@@ -227,7 +217,7 @@ public class DuelTests
 	[Fact]
 	public void LevelUpAndTitlePopupsComeOneAfterAnotherBeforeTheResult()
 	{
-		using (GameSession game = NewSession())
+		using (GameSession game = new GameSession())
 		{
 			ToStagePicker(game, 1000, 10, 2);
 			game.Game.Command("duel-exp " + GameSession.TestUser + " 70");
@@ -322,7 +312,7 @@ public class DuelTests
 	[Fact]
 	public void TheFeeAndTheKeeperAreCheckedBeforeASearch()
 	{
-		using (GameSession game = NewSession())
+		using (GameSession game = new GameSession())
 		{
 			game.LoginToMainMenu(50, 0, 2);
 			Stage stage = CommonObject<Stage>.Object;

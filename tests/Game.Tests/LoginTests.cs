@@ -6,13 +6,6 @@ using Xunit;
 
 public class LoginTests
 {
-	/// <summary>A session from an empty scene: the last session's GameEventManager, destroyed by the reset inside TestEnv.Start, would mark the new program as quitting.</summary>
-	private static GameSession NewSession()
-	{
-		EngineHost.Reset();
-		return new GameSession();
-	}
-
 	private static string Text(string path)
 	{
 		GameObject go = Driver.Find(path);
@@ -23,7 +16,7 @@ public class LoginTests
 	[Fact]
 	public void AReturningPlayerLogsInToTheMainMenu()
 	{
-		using (GameSession game = NewSession())
+		using (GameSession game = new GameSession())
 		{
 			game.LoginToMainMenu(coins: 1234, diamonds: 56);
 			game.RunUntil(GameSession.Shown<MainTitleUI>, "the top bar");
@@ -37,7 +30,7 @@ public class LoginTests
 	[Fact]
 	public void ANewPlayerFillsInTheCreatePagesAndGoesOnToTheEntryMenu()
 	{
-		using (GameSession game = NewSession())
+		using (GameSession game = new GameSession())
 		{
 			game.Click("UI_loading(Clone)/B01");
 			game.RunUntil(GameSession.Shown<CreateUI>, "the create pages");
@@ -73,7 +66,7 @@ public class LoginTests
 	[Fact]
 	public void PocketMoneyGoesIntoTheCoinsAndTheCountdownRuns()
 	{
-		using (GameSession game = NewSession())
+		using (GameSession game = new GameSession())
 		{
 			game.LoginToMainMenu(coins: 500);
 			game.RunUntil(GameSession.Shown<MainTitleUI>, "the top bar");
@@ -93,7 +86,7 @@ public class LoginTests
 	[Fact]
 	public void ASecondLoginOfTheAccountSendsTheFirstBackToTheLoginScreen()
 	{
-		using (GameSession game = NewSession())
+		using (GameSession game = new GameSession())
 		{
 			game.LoginToMainMenu();
 			// Another phone logs in to the same Facebook account, as C:1-1 carries it.
@@ -111,7 +104,7 @@ public class LoginTests
 	[Fact]
 	public void AStoppedServerSendsThePlayerToTheLoginScreenAndALaterLoginGetsBackIn()
 	{
-		using (GameSession game = NewSession())
+		using (GameSession game = new GameSession())
 		{
 			Stopwatch sinceLogin = Stopwatch.StartNew();
 			game.LoginToMainMenu();

@@ -5,13 +5,6 @@ public class ProfileTests
 {
 	const string Me = GameSession.TestUser;
 
-	/// <summary>A session from an empty scene, or the last session's singletons spoil its start (as DuelTests, ShopTests do).</summary>
-	static GameSession NewSession()
-	{
-		EngineHost.Reset();
-		return new GameSession();
-	}
-
 	static string Text(string path)
 	{
 		GameObject go = Driver.Find(path);
@@ -67,7 +60,7 @@ public class ProfileTests
 	[Fact]
 	public void TheProfileShowsTheServersRecordAndLeadsToTitlesMailAndHeadIcons()
 	{
-		using (GameSession game = NewSession())
+		using (GameSession game = new GameSession())
 		{
 			game.LoginToMainMenu(1234, 56, 3);
 			Give(game, "record 12 3 30 5000");
@@ -99,7 +92,7 @@ public class ProfileTests
 	[Fact]
 	public void AnEarnedTitleIsWornAndAnUnearnedOneCannotBe()
 	{
-		using (GameSession game = NewSession())
+		using (GameSession game = new GameSession())
 		{
 			LoginWith(game, 500, 10, "record 12 1 0 0");
 			Open<PlayerInfoUI>(game, "UI_main(Clone)/B05");
@@ -125,7 +118,7 @@ public class ProfileTests
 	[Fact]
 	public void EachTitleKindIsEarnedFromItsOwnCountOnBothSides()
 	{
-		using (GameSession game = NewSession())
+		using (GameSession game = new GameSession())
 		{
 			// Fights 10, wins 1, losses 9; right-answer run 3 (sign 31); bit sign 41 (元老玩家).
 			LoginWith(game, 500, 10, "record 10 1 0 0", "count 31 3", "sign 41");
@@ -160,7 +153,7 @@ public class ProfileTests
 	[Fact]
 	public void AHeadIconTheStagesAllowIsWornAndOneNoLongerAllowedIsRefused()
 	{
-		using (GameSession game = NewSession())
+		using (GameSession game = new GameSession())
 		{
 			// Keeper wins: stage 2 needs 1 (head 4), stage 4 needs 2 (head 5, one short), stage 6 needs 3 (head 6).
 			LoginWith(game, 500, 10, "count 22 1", "count 24 1", "count 26 3");
@@ -192,7 +185,7 @@ public class ProfileTests
 	[Fact]
 	public void ClaimedMailLeavesTheListAndItsCoinsAndDiamondsArrive()
 	{
-		using (GameSession game = NewSession())
+		using (GameSession game = new GameSession())
 		{
 			game.LoginToMainMenu(500, 10);
 			Give(game, "mail 2");
@@ -221,7 +214,7 @@ public class ProfileTests
 	[Fact]
 	public void AMailPastTheCoinCapIsRefusedBeforeSendingAndByTheServer()
 	{
-		using (GameSession game = NewSession())
+		using (GameSession game = new GameSession())
 		{
 			game.LoginToMainMenu(99999999000, 10);
 			Open<PlayerInfoUI>(game, "UI_main(Clone)/B05");
@@ -243,7 +236,7 @@ public class ProfileTests
 	[Fact]
 	public void TheRankingsOpenOnFriendsAndTheTotalTabsFillFromTheServer()
 	{
-		using (GameSession game = NewSession())
+		using (GameSession game = new GameSession())
 		{
 			game.LoginToMainMenu(500, 10, 4);
 			Open<RankingUI>(game, "UI_main(Clone)/B04");
@@ -277,7 +270,7 @@ public class ProfileTests
 	[Fact]
 	public void DiamondsTypedAreExchangedForCoins()
 	{
-		using (GameSession game = NewSession())
+		using (GameSession game = new GameSession())
 		{
 			game.LoginToMainMenu(1000, 10);
 			Open<ChangeCoinUI>(game, "G00/coin/BTN_+");
@@ -292,7 +285,7 @@ public class ProfileTests
 	[Fact]
 	public void TheExchangeRefusesNoneTooManyAndPastTheCapOnBothSides()
 	{
-		using (GameSession game = NewSession())
+		using (GameSession game = new GameSession())
 		{
 			game.LoginToMainMenu(99999990000, 10);
 			Open<ChangeCoinUI>(game, "G00/coin/BTN_+");

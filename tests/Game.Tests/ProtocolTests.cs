@@ -105,7 +105,6 @@ public class ProtocolTests
 	public void AnUnknownKindIsLoggedAndTheNextMessageStillHandled()
 	{
 		string dir = TestEnv.NewFolder();
-		EngineHost.Reset();
 		TestEnv.Start(Path.Combine(dir, "persistent"), Path.Combine(dir, "cache"));
 		EngineHost.Run(0.3f);
 		PlayerControl.InitControl(new GameObject("Client"));
@@ -134,7 +133,6 @@ public class ProtocolTests
 		try
 		{
 			string dir = TestEnv.NewFolder();
-			EngineHost.Reset();
 			TestEnv.Start(Path.Combine(dir, "persistent"), Path.Combine(dir, "cache"));
 			Stopwatch clock = Stopwatch.StartNew();
 			while (!(LoginUI.ObjectInstance && LoginUI.ObjectInstance.Visible) && clock.Elapsed.TotalSeconds < 60)

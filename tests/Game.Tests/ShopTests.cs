@@ -10,7 +10,7 @@ public class ShopTests
 	[Fact]
 	public void TheShopListsTheKnownProductsAndAnUnpaidPurchaseFails()
 	{
-		using (GameSession game = NewSession())
+		using (GameSession game = new GameSession())
 		{
 			game.LoginToMainMenu(coins: 100, diamonds: 7);
 			game.RunUntil(GameSession.Shown<MainTitleUI>, "the top bar");
@@ -38,7 +38,7 @@ public class ShopTests
 	[Fact]
 	public void ASkillIsResearchedCutShortWithDiamondsAndRisesALevel()
 	{
-		using (GameSession game = NewSession())
+		using (GameSession game = new GameSession())
 		{
 			game.LoginToMainMenu(coins: 100, diamonds: 2, lv: 2);
 			game.Click("UI_main(Clone)/B06");
@@ -76,7 +76,7 @@ public class ShopTests
 	[Fact]
 	public void TooFewDiamondsOpenTheShop()
 	{
-		using (GameSession game = NewSession())
+		using (GameSession game = new GameSession())
 		{
 			game.LoginToMainMenu(coins: 300, diamonds: 0, lv: 3);
 			game.Click("UI_main(Clone)/B06");
@@ -104,7 +104,7 @@ public class ShopTests
 	[Fact]
 	public void TheSkillGuideMasksTheMainMenuOnFirstEntry()
 	{
-		using (GameSession game = NewSession())
+		using (GameSession game = new GameSession())
 		{
 			game.Game.Command("player " + GameSession.TestUser + " 小明 500 10 2");
 			game.Game.Command("skill-guide " + GameSession.TestUser);
@@ -125,7 +125,7 @@ public class ShopTests
 	[Fact]
 	public void OptionSwitchesReachTheAudioAndOutliveARestart()
 	{
-		using (GameSession game = NewSession())
+		using (GameSession game = new GameSession())
 		{
 			game.LoginToMainMenu();
 			game.Click("UI_main(Clone)/B07");
@@ -140,7 +140,6 @@ public class ShopTests
 			game.Click("UI_021(Clone)/B00");
 			game.RunUntil(GameSession.Shown<MainMenuUI>, "the main menu");
 
-			EngineHost.Reset();
 			TestEnv.Start(Path.Combine(game.Dir, "persistent"), Path.Combine(game.Dir, "cache"));
 			game.RunUntil(GameSession.Shown<LoginUI>, "the login screen again");
 			game.LoginToMainMenu();
@@ -157,7 +156,7 @@ public class ShopTests
 	[Fact]
 	public void ServerNoticesScrollAndAsk()
 	{
-		using (GameSession game = NewSession())
+		using (GameSession game = new GameSession())
 		{
 			game.Game.Command("player " + GameSession.TestUser + " 小明");
 			game.Click("UI_loading(Clone)/B01");
@@ -200,13 +199,6 @@ public class ShopTests
 			Assert.Equal(Skill.CutDownTimeCostDiamond(seconds), GameServer.CutTimeCost(seconds));
 		}
 		Assert.Equal(37u, Skill.CutDownTimeCostDiamond(10801));
-	}
-
-	/// <summary>A session from an empty scene: the last test's singletons, destroyed by the reset inside TestEnv.Start, would mark the new program as quitting.</summary>
-	private static GameSession NewSession()
-	{
-		EngineHost.Reset();
-		return new GameSession();
 	}
 
 	private static GoogleSkuInfo Sku(string id)
