@@ -10,7 +10,7 @@ public class CompressTests
     [Fact]
     public void LzmaRoundTripKeepsTheThirteenByteHeader()
     {
-        byte[] source = Encoding.UTF8.GetBytes(string.Concat(Enumerable.Repeat("女王的密室|Atlas_00|UI_01\n", 40)));
+        byte[] source = Encoding.UTF8.GetBytes(string.Concat(Enumerable.Repeat("挑戰問答|Atlas_00|UI_01\n", 40)));
         byte[] packed;
         Assert.True(CompressProcess.EncodeLzma(source, out packed));
 

@@ -63,7 +63,7 @@ public class ProtocolTests
 	public void FramesAreCutOutWhateverTheReads()
 	{
 		byte[] first = Frame(3, 1, p => { p.EncodeUInt8(2); p.EncodeUInt64(123456789012ul); });
-		byte[] second = Frame(2, 2, p => p.EncodeString("女王的教室"));
+		byte[] second = Frame(2, 2, p => p.EncodeString("今天的題目"));
 		PlayerPacket packet = new PlayerPacket();
 		MemoryStream received = new MemoryStream();
 		string seen = "";
@@ -82,10 +82,10 @@ public class ProtocolTests
 		seen = "";
 		Receive(packet, received, first.Concat(second).Concat(second.Take(7)).ToArray());
 		packet.HandleAllProtocals();
-		Assert.Equal("3-1:2,123456789012;2-2:女王的教室;", seen);
+		Assert.Equal("3-1:2,123456789012;2-2:今天的題目;", seen);
 		Receive(packet, received, second.Skip(7).ToArray());
 		packet.HandleAllProtocals();
-		Assert.Equal("3-1:2,123456789012;2-2:女王的教室;2-2:女王的教室;", seen);
+		Assert.Equal("3-1:2,123456789012;2-2:今天的題目;2-2:今天的題目;", seen);
 	}
 
 	[Fact]
