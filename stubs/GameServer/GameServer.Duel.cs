@@ -15,8 +15,6 @@ public partial class GameServer
 	private const byte DuelLackDiamond = 3;
 	/// <summary>The cost byte of 9-1/9-5/9-6 that pays a short fee with diamonds (1 pays with coins).</summary>
 	private const byte CostDiamond = 2;
-	/// <summary>Coins a diamond stands for when it pays a short fee (SignupFeeLack).</summary>
-	private const ulong FeeCoinsPerDiamond = 1680;
 	/// <summary>A right answer's score with the whole time left (FightGuide.StageBaseScore); the last round doubles it.</summary>
 	public const int DuelBaseScore = 200;
 	// Counted signs: the best run of right and of wrong answers in one fight (title kinds 4 and 5).
@@ -146,12 +144,7 @@ public partial class GameServer
 		{
 			return DuelLackCoin;
 		}
-		return p.Diamond >= FeeDiamonds(fee - p.Coin) ? DuelOk : DuelLackDiamond;
-	}
-
-	private static uint FeeDiamonds(ulong shortCoins)
-	{
-		return (uint)((shortCoins + FeeCoinsPerDiamond - 1) / FeeCoinsPerDiamond);
+		return p.Diamond >= DiamondsForCoins(fee - p.Coin) ? DuelOk : DuelLackDiamond;
 	}
 
 	private int KeeperCount(Player p, int stage)
@@ -184,7 +177,7 @@ public partial class GameServer
 		ulong fee = (ulong)_stages.Int(stage, "EntryFee");
 		if (p.Coin < fee)
 		{
-			p.Diamond -= FeeDiamonds(fee - p.Coin);
+			p.Diamond -= DiamondsForCoins(fee - p.Coin);
 			p.Coin = 0;
 			c.Send(new FrameWriter().U8(1).U32(p.Diamond), 3, 1);
 		}

@@ -26,7 +26,6 @@ public partial class GameServer
 	private const int MailBonusSlots = 5;
 
 	private ServerTable _heads;
-	private ServerTable _iconStages;
 
 	/// <summary>The other players of the rankings: this server's own plain data.</summary>
 	private static readonly Player[] RankedPlayers =
@@ -42,7 +41,6 @@ public partial class GameServer
 	{
 		string dat = Path.Combine(ServerSetup.FindProjectDir(), "002_FenvoTec", "Assets", "_ART", "Dat");
 		_heads = ServerTable.Load(dat, "head");
-		_iconStages = ServerTable.Load(dat, "stage");
 		On(2, 10, OnChangeTitle);
 		On(2, 11, OnDiamondsToCoins);
 		On(2, 12, OnChangeHead);
@@ -117,9 +115,9 @@ public partial class GameServer
 		ushort head = r.U16();
 		Player p = c.Player;
 		int stage = _heads.Int(head, "FlagStageID");
-		int sign = _iconStages.Int(stage, "CheckSign");
-		bool allowed = head == 0 || head < FirstActivityHead && _heads.Has(head) && _iconStages.Has(stage)
-			&& (sign == 0 ? 0 : p.Counts[sign - 1]) >= _iconStages.Int(stage, "CheckNum");
+		int sign = _stages.Int(stage, "CheckSign");
+		bool allowed = head == 0 || head < FirstActivityHead && _heads.Has(head) && _stages.Has(stage)
+			&& (sign == 0 ? 0 : p.Counts[sign - 1]) >= _stages.Int(stage, "CheckNum");
 		if (!allowed)
 		{
 			c.Log("head icon " + head + " not earned");

@@ -1,6 +1,4 @@
 // Stand-in for the Google Play in-app billing plug-in's GooglePurchase and GoogleSkuInfo records.
-using System.Text.RegularExpressions;
-
 public class GooglePurchase
 {
 	internal GooglePurchase(string productId, string originalJson, string signature)
@@ -20,13 +18,7 @@ public class GoogleSkuInfo
 	internal GoogleSkuInfo(string productId)
 	{
 		this.productId = productId;
-		title = productId;
-		// The price text is the number in the sku, e.g. "diamond_90" gives "NT$90".
-		Match number = Regex.Match(productId, "[0-9]+");
-		price = number.Success ? "NT$" + number.Value : string.Empty;
 	}
 
 	public string productId { get; private set; }
-	public string title { get; private set; }
-	public string price { get; private set; }
 }
