@@ -69,7 +69,7 @@ public sealed class GameLaunchTask : MonoBehaviour {
     }
     private void OnDestroy() {
         if (_appBackGroundQuitThread != null) {
-            _appBackGroundQuitThread.Abort();
+            _pause = false;
             _appBackGroundQuitThread = null;
         }
     }
@@ -93,10 +93,9 @@ public sealed class GameLaunchTask : MonoBehaviour {
     private void OnApplicationPause(bool pause) {
 
         _pause = pause;
-        // Any earlier idle timer is stopped on every pause change, so returning to the foreground
+        // Any earlier idle timer ends by itself once _pause is false, so returning to the foreground
         // cancels the pending quit.
         if (_appBackGroundQuitThread != null) {
-            _appBackGroundQuitThread.Abort();
             _appBackGroundQuitThread = null;
         }
 
@@ -125,8 +124,7 @@ public sealed class GameLaunchTask : MonoBehaviour {
     private void RunBackGroundTimer() {
         // The deadline is 600 seconds after the pause began, measured on the real-time clock.
         _backgroundTimer = Time.realtimeSinceStartup + MAX_BACKGROUND_TIMER;
-        // This loop polls without sleeping until _pause turns false or the deadline passes; it is
-        // stopped from outside by Abort.
+        // This loop polls without sleeping until _pause turns false or the deadline passes.
         while (_pause) {
             if (Time.realtimeSinceStartup >= _backgroundTimer) {
                 //背景閒置超過時間就結束遊戲

@@ -39,6 +39,8 @@ public class MailItem : MonoBehaviour
     this.m_TimeLabel.text = iMailData.m_Time.ToString(format);
     this.m_CoinTrans.gameObject.SetActive(false);
     this.m_DiamondTrans.gameObject.SetActive(false);
+    this.m_DiamondNum = 0U;
+    this.m_CoinNum = 0U;
     for (int index = 0; index < data.MailBonus.Length; ++index)
     {
       switch ((MailRewardType) data.MailBonus[index].RewardType)

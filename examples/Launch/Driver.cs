@@ -156,6 +156,10 @@ public static class Driver
 			case "wait":
 				EngineHost.Run(float.Parse(rest, CultureInfo.InvariantCulture));
 				break;
+			case "pause":
+				// What the phone's system sends when the app goes to the background (on) and comes back (off).
+				EngineHost.SendToAll("OnApplicationPause", rest == "on");
+				break;
 			case "quit":
 				return false;
 			default:

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UIButton: an enabled flag, the sprite it shows, and its onClick list run on a click.
+// Stand-in for NGUI's UIButton: an enabled flag that switches its collider, the sprite it shows, and its onClick list run on a click.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -14,7 +14,16 @@ public class UIButton : MonoBehaviour
 	public bool isEnabled
 	{
 		get { return enabled && mIsEnabled; }
-		set { mIsEnabled = value; }
+		set
+		{
+			// As in NGUI, the collider goes with it, so a disabled button takes no press or click (UICamera.Tap).
+			mIsEnabled = value;
+			Collider col = GetComponent<Collider>();
+			if (col != null)
+			{
+				col.enabled = value;
+			}
+		}
 	}
 
 	// The sprite shown at rest: the UISprite on the button's object takes it at once.

@@ -41,8 +41,12 @@ public class ChamberTests
 			game.RunUntil(GameSession.Shown<ChamberUI>, "the chamber");
 			game.Click("UI_001(Clone)/G10/B01");
 
-			// Round 1: the right door, then a wrong answer on the 2-answer pad puts the player out.
+			// Round 1: the right door (the doors are off after it: another tap sends nothing), then a wrong answer on the 2-answer pad puts the player out.
 			PickDoor(game);
+			int sent = 0;
+			Object.FindObjectOfType<UI_door>().OnSubmitAnswer += answer => sent++;
+			game.Click("UI_door(Clone)/G01/Button A");
+			Assert.Equal(0, sent);
 			Next(game, "UI_003(Clone)/Question/L02", "1");
 			Next(game, "UI_003(Clone)/G01/Button A");
 			Assert.Null(Driver.Find("UI_003(Clone)/G02"));

@@ -216,7 +216,10 @@ public class ProfileTests
 	{
 		using (GameSession game = new GameSession())
 		{
-			game.LoginToMainMenu(99999999000, 10);
+			game.LoginToMainMenu(99999999400, 10);
+			Give(game, "mail 2");
+			Give(game, "mail 3");
+			game.RunUntil(() => Data.m_MailDataList.Count == 3, "the mails");
 			Open<PlayerInfoUI>(game, "UI_main(Clone)/B05");
 			Open<MailBoxUI>(game, "UI_019(Clone)/G01/B02");
 
@@ -229,7 +232,16 @@ public class ProfileTests
 			game.Click("UI_020(Clone)/B01");
 			game.RunUntil(() => Text("UI_020(Clone)/G02/L01") == "已達金幣上限", "the server's refusal");
 			Assert.Equal("新手見面禮", Text("DragUI/G01/0/L01"));
-			Assert.Equal(99999999000ul, Data.Coin);
+			Assert.Equal(99999999400ul, Data.Coin);
+			game.Click("G02/MaskScreen");
+
+			// 500 coins still fit; the row then holds 升級賀禮, which carries no coins of the mail before it.
+			game.Click("DragUI/G01/1/B01");
+			game.RunUntil(() => Data.Coin == 99999999900ul, "the daily gift");
+			game.Click("G02/MaskScreen");
+			Assert.Equal("升級賀禮", Text("DragUI/G01/1/L01"));
+			game.Click("DragUI/G01/1/B01");
+			game.RunUntil(() => Data.Diamond == 15, "the level-up gift");
 		}
 	}
 

@@ -1,4 +1,6 @@
 using System.IO;
+using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -24,5 +26,16 @@ public class StartTests
 		Assert.Equal("Ver 1.0-1", AppSettings.ShowVersion);
 		Assert.Equal("http://127.0.0.1:8937/", GameLaunchTask.Instance.FileServerList[0].IP);
 		Assert.NotNull(GameLaunchTask.Instance.StartBackGround);
+
+		// Background, foreground, background again: the idle-quit timer runs after the second pause too.
+		foreach (bool pause in new[] { true, false, true })
+		{
+			EngineHost.SendToAll("OnApplicationPause", pause);
+			EngineHost.Run(0.1f);
+		}
+		Thread timer = (Thread)typeof(GameLaunchTask).GetField("_appBackGroundQuitThread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameLaunchTask.Instance);
+		bool running = timer != null && timer.IsAlive;
+		EngineHost.SendToAll("OnApplicationPause", false);
+		Assert.True(running, "no idle-quit timer after the second pause");
 	}
 }
