@@ -25,6 +25,7 @@ public class AdmobShow
             //影片開啟
             interstitial = new InterstitialAd("YOUR_ADMOB_INTERSTITIAL_UNIT_ID"); //android id
             #endif
+            if (interstitial == null) return;
             interstitial.AdLoaded += HandleInterstitialLoaded;
             interstitial.AdFailedToLoad += HandleInterstitialFailedToLoad;
             interstitial.AdOpened += HandleInterstitialOpened;
