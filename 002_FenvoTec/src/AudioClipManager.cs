@@ -86,6 +86,7 @@ public class AudioClipManager : MonoBehaviour, IWWWObserver
 
         // Runs on every path, including both error branches.
         TCommon.UnloadAssetBundle(process.www, process.assetBundle, false);
+        _requestSoundLists[tag].Clear();
     }
 
     #endregion
@@ -364,7 +365,7 @@ public class AudioClipManager : MonoBehaviour, IWWWObserver
             }
 
             //播放背景聲
-            if (m_BGMAudio.clip.name == clip.name)
+            if (m_BGMAudio.clip != null && m_BGMAudio.clip.name == clip.name)
             {
                 return;
             }
@@ -394,6 +395,10 @@ public class AudioClipManager : MonoBehaviour, IWWWObserver
         PlayerControl.CurrentControl.m_OptionSetting.m_BGMSwitch = iActive;
         // Muting keeps the music playing silently at its current position.
         m_BGMAudio.mute = !iActive;
+        if (iActive && m_BGMAudio.clip != null && !m_BGMAudio.isPlaying)
+        {
+            m_BGMAudio.Play();
+        }
     }
 
     public void SwitchSoundEffect(bool iActive)
@@ -447,16 +452,19 @@ public class AudioClipManager : MonoBehaviour, IWWWObserver
             yield break;
         }
 
-        // Polls every 0.05 s until the clip is cached. The first GetClip call queues the load.
-        AudioClip ac = null;
-        do
+        // Polls every 0.05 s until the clip is cached or its request ends. The first GetClip call queues the load.
+        AudioClip ac = GetClip(iSoundData);
+        int bundleIndex;
+        m_soundBundleInfo.GetBundleName(iSoundData.FileName, out bundleIndex);
+        while (ac == null)
         {
-            ac = GetClip(iSoundData);
-            if (ac == null)
+            if (bundleIndex < 0 || !_requestSoundLists[bundleIndex].Contains(iSoundData))
             {
-                yield return new WaitForSeconds(0.05f);
+                yield break;
             }
-        } while (ac == null);
+            yield return new WaitForSeconds(0.05f);
+            _allClips.TryGetValue(iSoundData.FileName, out ac);
+        }
 
         // The switch is checked after the wait, because the player may turn effects off in the
         // meantime.

@@ -52,10 +52,11 @@ namespace UnityEngine
 		public bool mute { get; set; }
 		public float maxDistance { get; set; } = 500f;
 		public AudioRolloffMode rolloffMode { get; set; }
+		public bool isPlaying { get; private set; }
 
-		public void Play() { }
-		public void Pause() { }
-		public void Stop() { }
+		public void Play() { isPlaying = true; }
+		public void Pause() { isPlaying = false; }
+		public void Stop() { isPlaying = false; }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}
 
