@@ -105,6 +105,7 @@ public class ChamberTicket
             {
                 // Takes the first listed banner that exists in the table, is not already installed
                 // by CheckCode, and has its IMEI need met.
+                bool found = false;
                 foreach (byte bannerID in GetDownloadableBannerID())
                 {
                     if (!TableData.GetData(bannerID, out data))
@@ -113,12 +114,15 @@ public class ChamberTicket
                         continue;
                     if (data.HasIMEI != 0 && !hasIMEI)
                         continue;
+                    found = true;
                     break;
                 }
-                id = data.ID;
+                if (!found)
+                    data = null;
+                id = data != null ? data.ID : 0;
 
 
-                date = string.Format("id|{0}|date|{1}", data.ID, data.RecordDate);
+                date = data != null ? string.Format("id|{0}|date|{1}", data.ID, data.RecordDate) : string.Empty;
                 PlayerPrefs.SetInt("Banner_ID_217", id);
                 PlayerPrefs.SetString("Banner_Data_217", date);
             }
