@@ -16,7 +16,7 @@ public class ComboKey : Persistant
 		
 		if (currentIndex < buttons.Length)
 		{
-			if (Input.GetKey(buttons[currentIndex]))
+			if (Input.GetKeyDown(buttons[currentIndex]))
 			{
 				timeLastButtonPressed = Time.time;
 				currentIndex++;
