@@ -190,7 +190,7 @@ public class CommonUI : UIController, IUIPrefab
         {
             if (_allShowDialog.Count > 0)
             {
-                if (_allShowDialog[0].activeSelf)
+                if (_allShowDialog[0] && _allShowDialog[0].activeSelf)
                 {
                     _allShowDialog[0].SetActive(false);
                 }
@@ -431,8 +431,11 @@ public class CommonUI : UIController, IUIPrefab
         for (int i = 0; i < _allShowDialog.Count; i++)
         {
             obj = _allShowDialog[i];
-            // A destroyed entry would throw here; this loop does not skip null entries as
-            // FindDialogByID does.
+            // Destroyed entries are skipped, as FindDialogByID does.
+            if (!obj)
+            {
+                continue;
+            }
             T t = obj.GetComponent<T>();
             if (t is MessageDialogUI)
             {
