@@ -304,13 +304,14 @@ public class GroupedCoroutine : IEnumerator, ICoroutineBase
     Stack<IEnumerator>[] _coroutineStack = new Stack<IEnumerator>[2];
 
     /// <summary>
-    /// This constructor leaves the stacks null, so MoveNext and Reset throw until a branch is
-    /// provided.
+    /// This constructor builds two empty branches, so the group finishes on its first MoveNext.
     /// </summary>
     public GroupedCoroutine()
     {
-        _former = new CoroutineBase();
-        _latter = new CoroutineBase();
+        _former = new CoroutineBase(new ArrayList().GetEnumerator());
+        _latter = new CoroutineBase(new ArrayList().GetEnumerator());
+        _coroutineStack[0] = new Stack<IEnumerator>(1);
+        _coroutineStack[1] = new Stack<IEnumerator>(1);
     }
 
     /// <summary>
