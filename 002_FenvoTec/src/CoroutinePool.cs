@@ -27,12 +27,21 @@ public class CoroutinePool
     Dictionary<int, Session> _RountineEntry = new Dictionary<int, Session>();
 
     /// <summary>
-    /// Sessions are keyed by delegate hash code, so delegates with the same target and method share
-    /// one session.
+    /// Sessions are found by delegate equality, so delegates with the same target and method share
+    /// one session; a new delegate whose hash code is taken gets the next free key.
     /// </summary>
     int GetKey<T>(T Method)
     {
-        return Method.GetHashCode();
+        foreach (var entry in _RountineEntry)
+        {
+            if (true == object.Equals(entry.Value.Method, Method))
+                return entry.Key;
+        }
+
+        int key = Method.GetHashCode();
+        while (true == _RountineEntry.ContainsKey(key))
+            key++;
+        return key;
     }
 
     void UpdateRoutineCount()
@@ -267,8 +276,8 @@ public class CoroutinePool
     }
 
     /// <summary>
-    /// Drops sessions whose target is null, whose list is null or whose routines have all ended;
-    /// sessions for static methods have a null target and are dropped on the first call.
+    /// Drops sessions whose list is null or whose routines have all ended; sessions for static
+    /// methods have a null target and are kept while their routines run.
     /// </summary>
     public void Update()
     {
@@ -278,7 +287,7 @@ public class CoroutinePool
 
         for (int i = 0; i < SessionArray.Length; i++)
         {
-            if (null == SessionArray[i].Target)
+            if (null == SessionArray[i].Target && null == SessionArray[i].Method)
             {
                 _RountineEntry.Remove(SessionArray[i].Key);
                 continue;
