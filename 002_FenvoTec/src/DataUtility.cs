@@ -59,7 +59,7 @@ public class DataUtility
     // ------------------------------------
     public static T DeserializeObject<T>(byte[] bytes)
     {
-        return DeserializeObject<T>(string.Empty, SerializableType.Binary, bytes);
+        return DeserializeObject<T>(bytes == null ? null : UTF8ByteArrayToString(bytes), SerializableType.Binary, bytes);
     }
 
     /// <summary>
