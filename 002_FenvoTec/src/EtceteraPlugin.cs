@@ -177,16 +177,17 @@ public class EtceteraPlugin : MonoBehaviour
                     continue;
                 }
 
+                int requestCode = newRecords.Count;
                 if (!pastData.Contains(scheduleTick))
                 {
                     isModify = true;
-                    // All times of one push share data.ID as request code, so a later one for the
-                    // same ID may replace the earlier one.
-                    ScheduleLocalNotification((int)nowTick, "奇幻島", data.Message, data.ID);
+                    // Each scheduled time gets its own request code, stored with its record so
+                    // it can be cancelled later.
+                    ScheduleLocalNotification((int)nowTick, "奇幻島", data.Message, requestCode);
                 }
 
                 record = new PushRecord();
-                record.PushID = pushID;
+                record.PushID = requestCode;
                 record.Tick = scheduleTick;
                 newRecords.Add(record);
             }
