@@ -238,7 +238,7 @@ public class GUIViewPool<DataType> : GUIViewContainer<DataType>, IProcess
 			}
 			else
 			{
-				value = ((_clipOffset.x - Panel.clipOffset.x) / _maxScrollLen);
+				value = ((Panel.clipOffset.x - _clipOffset.x) / _maxScrollLen);
 			}
 
 			_scrollBar.value = value;
