@@ -99,9 +99,9 @@ public class GameListener {
     public void Send(int observer) {
         List<object> observers;
         if (_allListeners.TryGetValue(observer, out observers) && observers != null) {
-            // Listeners are called while the list is iterated; adding or removing one for the same
-            // event inside OnMessage changes the list during the loop.
-            foreach (IGameListener listeners in observers) {
+            // Listeners are called from a copy of the list; adding or removing one for the same
+            // event inside OnMessage does not change the list being looped over.
+            foreach (IGameListener listeners in observers.ToArray()) {
                 if (listeners != null) {
                     //呼叫實作的內函式
                     listeners.OnMessage(observer);
