@@ -171,6 +171,16 @@ public class GameSocket
                 // keeps. This may run on a thread-pool thread rather than Unity's main thread.
                 OnReceiveCallback(e.Buffer, e.BytesTransferred);
             }
+            else
+            {
+                // Zero bytes means the server closed the connection.
+                _socket.Close();
+
+                if (OnDisconnectCallback != null)
+                {
+                    OnDisconnectCallback(e);
+                }
+            }
         }
 
         // Restore the full buffer range for the next receive.

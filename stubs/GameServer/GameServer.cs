@@ -86,8 +86,6 @@ public partial class GameServer
 		{
 			foreach (Connection c in _connections.ToArray())
 			{
-				// Reset, as a server that goes down: the client reads a plain close as nothing and notices it only at its second send after it.
-				c.Socket.LingerState = new LingerOption(true, 0);
 				c.Close();
 			}
 		}
