@@ -110,11 +110,15 @@ public class GameTableLoader : IWWWObserver
     {
         CommonFunction.DebugMsg(string.Format("finishURL={0}", process.url));
 
-        // A failed download returns before progress and the last-tag check, so a failure on the
-        // last tag never starts DoReadFinish.
+        // A failed download skips loading and progress, but a failure on the last tag still
+        // starts DoReadFinish.
         if (process.error != null)
         {
             CommonFunction.DebugMsg(string.Format("{0} error!! {1}", Path.GetFileName(process.url), process.error));
+            if (tag + 1 == _tableObjects.Count)
+            {
+                GameLaunchTask.Instance.StartCoroutine(DoReadFinish());
+            }
             return;
         }
 

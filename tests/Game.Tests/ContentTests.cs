@@ -163,6 +163,10 @@ public class ContentTests
 					Assert.Equal(written[file], File.GetLastWriteTimeUtc(file));
 				}
 			}
+
+			// A table that can't be read, the last one too, is skipped and the start goes on.
+			File.Delete(Path.Combine(persistent, "Dat", "head.bin"));
+			StartToLogin(persistent, dir);
 		}
 		finally
 		{
