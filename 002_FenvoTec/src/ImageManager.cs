@@ -377,7 +377,14 @@ public class ImageManager : MonoBehaviour
 
         for (int i = 0; i < count; i++)
         {
-            RequestImage(_volumeRequestImages[i]);
+            try
+            {
+                RequestImage(_volumeRequestImages[i]);
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
         }
 
         _volumeRequestImages.Clear();
@@ -387,8 +394,22 @@ public class ImageManager : MonoBehaviour
     {
         if (_singleRequestImages.Count > 0)
         {
-            RequestImage(_singleRequestImages[0]);
+            try
+            {
+                RequestImage(_singleRequestImages[0]);
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
             _singleRequestImages.RemoveAt(0);
+        }
+
+        if (_singleRequestImages.Count <= 0 && _OnSingleRequestsDone != null)
+        {
+            Action onDone = _OnSingleRequestsDone;
+            _OnSingleRequestsDone = null;
+            onDone();
         }
     }
 
@@ -409,7 +430,7 @@ public class ImageManager : MonoBehaviour
 		byte[] bytes;
 		if (GlobalDefine.LOAD_EDITOR_ASSET)
 		{
-			path = string.Format("{0}{1}/{2}{3}", directory, imageData.BundleName, imageData.ImageName, imageData.ImageExt);
+			path = string.Format("{0}{1}/{2}{3}", ImageDirectory, imageData.BundleName, imageData.ImageName, imageData.ImageExt);
 			bytes = File.ReadAllBytes(path);
 		}
 		else
