@@ -164,7 +164,7 @@ public class ObjectGatherer : Persistant
 
     /// <summary>
     /// 如果傳入的PersistantObject為該Type的新成員，<br/>
-    /// 會自動被記錄為屬於該Type。重複則不記錄。
+    /// 會自動被記錄為屬於該Type。
     /// </summary>
     /// <param name="PersistantObject">物件</param>
     internal static void Register(Persistant PersistantObject)
@@ -179,16 +179,21 @@ public class ObjectGatherer : Persistant
         // not merged with their base type.
         Type type = PersistantObject.GetType().UnderlyingSystemType;
         HashSet<object> set;
-        if (_Instance._Map.TryGetValue(type, out set))
+        // UnRegister runs on the finalizer thread, so the map is changed only under its lock.
+        lock (_Instance._Map)
         {
-            // HashSet ignores duplicates, so registering the same object twice keeps one entry.
-            set.Add(PersistantObject);
-        }
-        else
-        {
-            set = new HashSet<object>();
-            set.Add(PersistantObject);
-            _Instance._Map.Add(type, set);
+            if (_Instance._Map.TryGetValue(type, out set))
+            {
+                // Entries are weak references that stay readable during finalisation, so the map
+                // does not keep the object alive.
+                set.Add(new WeakReference(PersistantObject, true));
+            }
+            else
+            {
+                set = new HashSet<object>();
+                set.Add(new WeakReference(PersistantObject, true));
+                _Instance._Map.Add(type, set);
+            }
         }
     } // end Register
 
@@ -208,16 +213,19 @@ public class ObjectGatherer : Persistant
 
         Type type = PersistantObject.GetType().UnderlyingSystemType;
         HashSet<object> set;
-        if (!_Instance._Map.TryGetValue(type, out set))
-            return;
+        lock (_Instance._Map)
+        {
+            if (!_Instance._Map.TryGetValue(type, out set))
+                return;
 
-        // Removes the object if present. An object that was never registered changes nothing.
-        set.Remove(PersistantObject);
+            // Removes the object if present. An object that was never registered changes nothing.
+            set.RemoveWhere(entry => ((WeakReference)entry).Target == PersistantObject || !((WeakReference)entry).IsAlive);
 
-        // Empty sets are dropped, so the map only lists types that still have live registered
-        // objects.
-        if (set.Count <= 0)
-            _Instance._Map.Remove(type);
+            // Empty sets are dropped, so the map only lists types that still have live registered
+            // objects.
+            if (set.Count <= 0)
+                _Instance._Map.Remove(type);
+        }
     } //end UnRegister
 
 
@@ -343,11 +351,11 @@ public class ObjectGatherer : Persistant
         long TotalSize = 0;
         Type type = field.FieldType;
 
-        // A null field adds nothing. The field's declared type, not the runtime type of its value,
+        // A null field adds nothing. The runtime type of its value, not the field's declared type,
         // picks the sizing branch.
         object Value = field.GetFieldValue(root);
         if (Value != null)
-            TotalSize += GetTypeSize(root, type, Value);
+            TotalSize += GetTypeSize(root, Value.GetType(), Value);
         return TotalSize;
     } // end GetFieldSize
 
@@ -370,20 +378,25 @@ public class ObjectGatherer : Persistant
     {
         // Produces one ClassSize per registered live object, not per type.
         var result = new List<ClassSize>();
-        foreach (KeyValuePair<Type, HashSet<object>> kv in _Instance._Map)
+        lock (_Instance._Map)
         {
-            foreach (object obj in kv.Value)
+            foreach (KeyValuePair<Type, HashSet<object>> kv in _Instance._Map)
             {
-                ClassSize size = new ClassSize();
-                size.Name = kv.Key.ToString();
-                // GetFields resets the visited set for each object, so memory shared between
-                // objects is counted once per object.
-                foreach (PField field in obj.GetFields())
+                foreach (object entry in kv.Value)
                 {
-                    size.Field.Add(field);
-                    size.TotalSize += field.Size;
+                    object obj = ((WeakReference)entry).Target;
+                    if (obj == null) continue;
+                    ClassSize size = new ClassSize();
+                    size.Name = kv.Key.ToString();
+                    // GetFields resets the visited set for each object, so memory shared between
+                    // objects is counted once per object.
+                    foreach (PField field in obj.GetFields())
+                    {
+                        size.Field.Add(field);
+                        size.TotalSize += field.Size;
+                    }
+                    result.Add(size);
                 }
-                result.Add(size);
             }
         }
         return result;
@@ -411,8 +424,8 @@ public class Persistant
     }
 
     /// <summary>
-    /// Unregistration depends on the finalizer. While an object is still listed in the map, that
-    /// reference keeps it reachable, so this may not run while it is registered.
+    /// Unregistration depends on the finalizer. The map holds only weak references, so the
+    /// object can still be collected while it is registered.
     /// </summary>
     ~Persistant()
     {
