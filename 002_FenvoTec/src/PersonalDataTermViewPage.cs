@@ -19,8 +19,8 @@ public class PersonalDataTermViewPage : ViewPageBase {
 		UIEventListener.Get(_buttons[0]).onClick = (go) => 	{ if (OnReject != null) OnReject(); };
 		UIEventListener.Get(_buttons[1]).onClick = (go) =>	{ if (OnAccept != null) OnAccept(); };
 		
-		// Here Accept starts enabled when the scroll bar's alpha is not zero.
-		_buttons[1].GetComponent<UIButton>().isEnabled = _scrollBar.alpha != 0;
+		// Here Accept starts enabled when the scroll bar's alpha is zero.
+		_buttons[1].GetComponent<UIButton>().isEnabled = _scrollBar.alpha == 0;
 		// Scrolling to 90% or more enables Accept, and it stays enabled.
 		_scrollBar.onChange.Add(new EventDelegate(() => {
 			if (_scrollBar.value >= 0.9f)
