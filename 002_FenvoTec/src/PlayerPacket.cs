@@ -240,9 +240,11 @@ public class PlayerPacket
 
     public bool DecodeType<T>(ref T data)
     {
-        // Fills the fields of the object that data refers to; data itself is not reassigned.
+        // Fills the fields of data; a struct is decoded as a boxed copy and stored back into data.
         object obj = data;
-        return DecodeObject(ref obj);
+        bool ret = DecodeObject(ref obj);
+        data = (T)obj;
+        return ret;
     }
 
     /// <summary>
@@ -315,6 +317,12 @@ public class PlayerPacket
             if (Info.FieldType == typeof(ulong))
             {
                 Info.SetValue(obj, DecodeUInt64());
+                return true;
+            }
+
+            if (Info.FieldType == typeof(long))
+            {
+                Info.SetValue(obj, DecodeInt64());
                 return true;
             }
 
@@ -591,7 +599,18 @@ public class PlayerPacket
 
             if (Info.FieldType.Name.Equals("String"))
             {
-                return false;
+                int size = 0;
+                var Attributes = Info.GetCustomAttributes(false);
+                if (Attributes.Length > 0)
+                {
+                    size = ((System.Runtime.InteropServices.MarshalAsAttribute)Attributes[0]).SizeConst;
+                }
+                var text = (string)Info.GetValue(obj) ?? string.Empty;
+                var bytes = new byte[size * 2];
+                Encoding.Unicode.GetBytes(text, 0, Math.Min(text.Length, size), bytes, 0);
+                EncodeBuffer(bytes, bytes.Length);
+                _encodeStream.Write(bytes, 0, bytes.Length);
+                return true;
             }
 
             if (Info.FieldType.Name.Equals("Byte[]"))
@@ -628,6 +647,36 @@ public class PlayerPacket
                 {
                     EncodeUInt32(value);
                 }
+                return true;
+            }
+
+            if (Info.FieldType.Name.Equals("Int16"))
+            {
+                EncodeInt16((short)Info.GetValue(obj));
+                return true;
+            }
+
+            if (Info.FieldType.Name.Equals("Int32"))
+            {
+                EncodeInt32((int)Info.GetValue(obj));
+                return true;
+            }
+
+            if (Info.FieldType.Name.Equals("Int64"))
+            {
+                EncodeInt64((long)Info.GetValue(obj));
+                return true;
+            }
+
+            if (Info.FieldType.Name.Equals("Single"))
+            {
+                EncodeFloat((float)Info.GetValue(obj));
+                return true;
+            }
+
+            if (Info.FieldType.Name.Equals("Double"))
+            {
+                EncodeDouble((double)Info.GetValue(obj));
                 return true;
             }
 
