@@ -24,6 +24,7 @@ public class ResourceDownloader : MonoBehaviour
     private bool _IsDone;
     private bool _isInitImageManager = false;
     private bool _IsForceUpdateApp;
+    private bool _isFileWriteFailed;
     private Downloader _downloader = new Downloader();
     private Dictionary<string, string> _debugLogs = new Dictionary<string, string>();
 
@@ -211,6 +212,7 @@ public class ResourceDownloader : MonoBehaviour
         {
             //.更新檔案到本機目錄
             string outputFilePath = Path.Combine(Application.persistentDataPath, bundle.FilePath);
+            _isFileWriteFailed = false;
             if (IsUnderFolder(Application.persistentDataPath, outputFilePath))
             {
                 FileWrite(outputFilePath, bytes);
@@ -221,9 +223,12 @@ public class ResourceDownloader : MonoBehaviour
             }
 
             //--- 從更新列表移除檔案
-            currentUpdatePackage.bundles.Remove(bundle);
-            currentUpdatePackage.dict.Remove(filePath);
-            WriteDownloadList();
+            if (!_isFileWriteFailed)
+            {
+                currentUpdatePackage.bundles.Remove(bundle);
+                currentUpdatePackage.dict.Remove(filePath);
+                WriteDownloadList();
+            }
         }
 
         //觸發下載進度事件
@@ -262,6 +267,7 @@ public class ResourceDownloader : MonoBehaviour
         catch (Exception ex)
         {
             Debug.LogError(string.Format("檔案儲存失敗：{0}\n錯誤：{1}", filePath, ex.Message));
+            _isFileWriteFailed = true;
         }
     }
     #endregion
@@ -358,8 +364,7 @@ public class ResourceDownloader : MonoBehaviour
         }
         else
         {
-            //.先移除來自主機下載列表的檔名，排序在最後下載
-            currentUpdatePackage.dict.Remove("Config.xml");
+            //.在此先加入下載，下方列表的同名要求由 Downloader 略過
             _downloader.AddRequest("Config.xml");
         }
 
@@ -378,8 +383,7 @@ public class ResourceDownloader : MonoBehaviour
         }
         else
         {
-            //.先移除來自主機下載列表的檔名，排序在最後下載
-            currentUpdatePackage.dict.Remove("GameIP.xml");
+            //.在此先加入下載，下方列表的同名要求由 Downloader 略過
             _downloader.AddRequest("GameIP.xml");
         }
 
