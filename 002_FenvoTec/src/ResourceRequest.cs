@@ -67,23 +67,37 @@ public class ResourceRequest
         _requestedList.Remove(name);
     }
 
+    private List<T> TakeRequesters<T>(string name) where T : class
+    {
+        List<object> list = _requesters[name];
+        List<T> taken = new List<T>();
+        foreach (object entry in list)
+        {
+            if (entry is T)
+                taken.Add((T)entry);
+        }
+        list.RemoveAll(entry => entry == null || entry is T);
+        if (list.Count == 0)
+            Remove(name);
+        return taken;
+    }
+
     /// <summary>
     /// 動態讀取模組請求回應
     /// </summary>
     public void ReturnCharacter(string name, GameObject prefab)
     {
-        // Unknown names are ignored; after the callbacks the entry is removed, so a later load of
+        // Unknown names are ignored; the answered requesters are removed, so a later load of
         // the same name needs new requesters.
         if (_requesters.ContainsKey(name))
         {
-            // The cast is applied to every stored requester, so each one stored under this name
-            // must implement IRequestCharacter.
-            foreach (IRequestCharacter requester in _requesters[name])
+            // Only the stored requesters that implement IRequestCharacter are answered; others
+            // under this name keep waiting.
+            foreach (IRequestCharacter requester in TakeRequesters<IRequestCharacter>(name))
             {
                 if (requester != null)
                     requester.Callback(prefab);
             }
-            Remove(name);
         }
     }
 
@@ -91,12 +105,11 @@ public class ResourceRequest
     {
         if (_requesters.ContainsKey(name))
         {
-            foreach (IRequestWeapon requester in _requesters[name])
+            foreach (IRequestWeapon requester in TakeRequesters<IRequestWeapon>(name))
             {
                 if (requester != null)
                     requester.Callback(prefab);
             }
-            Remove(name);
         }
     }
 
@@ -104,12 +117,11 @@ public class ResourceRequest
     {
         if (_requesters.ContainsKey(name))
         {
-            foreach (IRequestAnimation requester in _requesters[name])
+            foreach (IRequestAnimation requester in TakeRequesters<IRequestAnimation>(name))
             {
                 if (requester != null)
                     requester.Callback(name, asset);
             }
-            Remove(name);
         }
     }
 
@@ -117,12 +129,11 @@ public class ResourceRequest
     {
         if (_requesters.ContainsKey(name))
         {
-            foreach (IRequestLightParticle requester in _requesters[name])
+            foreach (IRequestLightParticle requester in TakeRequesters<IRequestLightParticle>(name))
             {
                 if (requester != null)
                     requester.Callback(name, prefab);
             }
-            Remove(name);
         }
     }
 }
