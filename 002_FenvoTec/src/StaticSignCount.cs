@@ -66,8 +66,8 @@ public class StaticSignCount
     /// <param name="iSignID"></param>
     public ushort GetCount(int iSignID)
     {
-        // Sign IDs are 1-based, so a non-positive ID reports a count of zero.
-        if (iSignID <= 0)
+        // Sign IDs are 1-based, so a non-positive or out-of-range ID reports a count of zero.
+        if (iSignID <= 0 || iSignID > m_Data.Length)
         {
             return (0);
         }
