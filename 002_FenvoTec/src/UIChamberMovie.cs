@@ -53,8 +53,7 @@ public class UIChamberMovie : ViewPageBase
         {
             case ShowResult.Succeed:
                 gameObject.SetActive(false);
-                UIStation.Class<MessageUI>().MessageShow("影片播放失敗", eMessageUIType.Move);
-                CommonObject<ChamberAds>.Object.IsGotoFight = false;
+                CommonObject<ChamberAds>.Object.IsGotoFight = true;
                 break;
             case ShowResult.UserSkip:
                 gameObject.SetActive(false);
