@@ -75,10 +75,10 @@ public class UIContainer : MonoBehaviour {
 		record.localPosition = position;
 		_useItems.Add(record);
 		
-		// Marker 1 gets the item x if it is right of marker 0, and marker 2 gets the item y if it
-		// is below marker 0.
-		Vector3 right = _toBoundary[0].localPosition;
-		Vector3 left = _toBoundary[0].localPosition;
+		// Marker 1 gets the item x if it is right of marker 1, and marker 2 gets the item y if it
+		// is below marker 2.
+		Vector3 right = _toBoundary[1].localPosition;
+		Vector3 left = _toBoundary[2].localPosition;
 		
 		right.x = Math.Max(right.x, position.x);
 		left.y = Math.Min(left.y, position.y);
