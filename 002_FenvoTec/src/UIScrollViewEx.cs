@@ -505,17 +505,19 @@ public class UIScrollViewEx : MonoBehaviour
 			}
 
 
+			int tOff = CURINDEX % MAX_HEIGH * MAX_WIDTH;
 			for (int index = 0; index < MAX_WIDTH; index++) {
-				m_TopObj [index] = MAX_WIDTH * MAX_HEIGH - (MAX_WIDTH - index);
-				m_BottomSenser [index] = index;
-				m_BottomObj [index] = index;
+				m_TopObj [index] = (tOff + MAX_WIDTH * MAX_HEIGH - (MAX_WIDTH - index)) % (MAX_WIDTH * MAX_HEIGH);
+				m_BottomSenser [index] = (tOff + index) % (MAX_WIDTH * MAX_HEIGH);
+				m_BottomObj [index] = (tOff + index) % (MAX_WIDTH * MAX_HEIGH);
 			}
 
 			for (int index = 0; index < m_List.Count; index++) {
-				m_List[index].name = index.ToString();
-				m_List[index].LocalPostion(new Vector3(tPos.x, tPos.y + index / MAX_WIDTH * CELL_HEIGHT, tPos.z));
-				Debug.Log("Pos = " + m_List[index].transform.localPosition);
-				OnSetData (CURINDEX * MAX_WIDTH + index, index);
+				int tSlot = (tOff + index) % (MAX_WIDTH * MAX_HEIGH);
+				m_List[tSlot].name = tSlot.ToString();
+				m_List[tSlot].LocalPostion(new Vector3(tPos.x + index % MAX_WIDTH * CELL_WIDTH, tPos.y + index / MAX_WIDTH * CELL_HEIGHT, tPos.z));
+				Debug.Log("Pos = " + m_List[tSlot].transform.localPosition);
+				OnSetData (CURINDEX * MAX_WIDTH + index, tSlot);
 			}
 
 			SpringPanel tSpring = m_UIScrollView.GetComponent<SpringPanel>();
