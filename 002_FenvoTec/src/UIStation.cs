@@ -205,6 +205,7 @@ public class UIStation : MonoBehaviour
                 // reference count. UnloadAtlasTexture and UnloadPrefabAssetBundle free the bundle
                 // only when this list becomes empty. A type is added once per row entry, so each
                 // unload removes one occurrence.
+                if (assetBundle == null) { continue; }
                 List<Type> typeList;
                 if (!_allAssetBundleReference.TryGetValue(assetBundle, out typeList))
                 {
