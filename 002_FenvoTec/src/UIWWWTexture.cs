@@ -93,9 +93,10 @@ public class UIWWWTexture : UITexture
 		}
 
 		// once we are here, download is done successfully or failed with error
-		OnTextureReturn(_www, _timeStamp);
+		WWW finishedWWW = _www;
 		_www = null;
 		_isInDownloadCoroutine = false;
+		OnTextureReturn(finishedWWW, _timeStamp);
 	}
 
 	public string texture
