@@ -373,6 +373,8 @@ public class UI_003 : UIControl
 		if(_coUnanswer == null) return;
 		StopCoroutine(_coUnanswer);
 		_coUnanswer = null;
+		if (_coPlayCountEffect != null)
+			StopCoroutine(_coPlayCountEffect);
 		_coPlayCountEffect = null;
 		AudioClipManager.Instance.PlayAudio(eSoundItem.AnswerClick);
 		ShowAnswerSelectButton(_selectButtons[index][answer-1]);

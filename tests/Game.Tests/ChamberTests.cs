@@ -70,6 +70,9 @@ public class ChamberTests
 			Next(game, "UI_003(Clone)/G01/Button A");
 			game.Click("UI_003(Clone)/G01/Button A");
 			game.RunUntil(() => Driver.Find("Effect01/Effect_win") != null, "the right-answer effect");
+			// The countdown ends with the answer: its last seconds don't start over the result.
+			EngineHost.Run(7.5f);
+			Assert.Null(Driver.Find("Effect_count"));
 			Next(game, "UI_003(Clone)/Question/L02", "2");
 			Next(game, "UI_003(Clone)/G02/Button C");
 			game.Click("UI_003(Clone)/G02/Button C");
