@@ -92,22 +92,22 @@ public class UI_007: UIControl
 		if(_bannerLists[1].Count > 0)
 			imageManager.GetPic(_GoApps[1].GetComponent<UISprite>(), _bannerLists[1][0].SpriteName);
 
-		// This indexes [0][0] without a count check, so it needs at least one banner in each slot.
-		bool isInstalled_A = ChamberTicketUI.CheckApkInstalled(_bannerLists[0][0].CheckCode);
-		bool isInstalled_B = ChamberTicketUI.CheckApkInstalled(_bannerLists[1][0].CheckCode);
+		// A slot is checked and recorded only when it has at least one banner.
+		bool isInstalled_A = _bannerLists[0].Count > 0 && ChamberTicketUI.CheckApkInstalled(_bannerLists[0][0].CheckCode);
+		bool isInstalled_B = _bannerLists[1].Count > 0 && ChamberTicketUI.CheckApkInstalled(_bannerLists[1][0].CheckCode);
 
-		string recordKey_A = string.Format ("AD2CLICK_{0}",	_bannerLists[0][0].ID);
+		string recordKey_A = _bannerLists[0].Count > 0 ? string.Format ("AD2CLICK_{0}",	_bannerLists[0][0].ID) : null;
 		// The first-seen install state is saved once per banner ID and is never overwritten after
 		// that.
-		int recordState_A = PlayerPrefs.GetInt(recordKey_A, (int)InstallStateType.None);
+		int recordState_A = recordKey_A != null ? PlayerPrefs.GetInt(recordKey_A, (int)InstallStateType.None) : (int)InstallStateType.None;
 
-		string recordKey_B = string.Format ("AD2CLICK_{0}",	_bannerLists[1][0].ID);
-		int recordState_B = PlayerPrefs.GetInt(recordKey_B, (int)InstallStateType.None);
+		string recordKey_B = _bannerLists[1].Count > 0 ? string.Format ("AD2CLICK_{0}",	_bannerLists[1][0].ID) : null;
+		int recordState_B = recordKey_B != null ? PlayerPrefs.GetInt(recordKey_B, (int)InstallStateType.None) : (int)InstallStateType.None;
 
 		Login.Instance.InstallStateA = recordState_A;
 		Login.Instance.InstallStateB = recordState_B;
 
-		if( Login.Instance.InstallStateA == (int)InstallStateType.None)
+		if( recordKey_A != null && Login.Instance.InstallStateA == (int)InstallStateType.None)
 		{
 			if (isInstalled_A) 
 			{
@@ -125,7 +125,7 @@ public class UI_007: UIControl
 
 		
 
-		if( Login.Instance.InstallStateB == (int)InstallStateType.None)
+		if( recordKey_B != null && Login.Instance.InstallStateB == (int)InstallStateType.None)
 		{
 			if (isInstalled_B) 
 			{
@@ -204,8 +204,8 @@ public class UI_007: UIControl
 		else
 		{
 			// 檢查是否已安裝
-			bool isInstalled_A = ChamberTicketUI.CheckApkInstalled(_bannerLists[0][0].CheckCode);
-			bool isInstalled_B = ChamberTicketUI.CheckApkInstalled(_bannerLists[1][0].CheckCode);
+			bool isInstalled_A = _bannerLists[0].Count > 0 && ChamberTicketUI.CheckApkInstalled(_bannerLists[0][0].CheckCode);
+			bool isInstalled_B = _bannerLists[1].Count > 0 && ChamberTicketUI.CheckApkInstalled(_bannerLists[1][0].CheckCode);
 
 
 			if (isInstalled_A) 

@@ -21,7 +21,12 @@ public class ChamberTests
 			Assert.True(GameSession.Shown<ChamberTicketUI>());
 			Assert.False(GameSession.Shown<SimulateUI>() || GameSession.Shown<ChamberUI>());
 
-			RestartWithSettings(game, "MissionCompleted", "1");
+			// The banner table has no sponsor app for ad platform 1: an empty slot counts as installed.
+			RestartWithSettings(game, "AdvertiseState", "1");
+			EnterTicketGate(game);
+			Assert.Contains("B01 [button]", Driver.Show());
+
+			RestartWithSettings(game, "AdvertiseState", "0", "MissionCompleted", "1");
 			EnterTicketGate(game);
 			Assert.Contains("B01 [button]", Driver.Show());
 			game.Click("UI_007(Clone)/B01");
