@@ -112,8 +112,12 @@ public class UI_020 : UIControl
     public void AcceptAllBtnEvent(GameObject iObj)
     {
         //為了檢查MailID的正確性，無法使用AcceptAll的方式
+        if (PlayerControl.CurrentControl.PlayerData.m_MailDataList.Count == 0)
+        {
+            return;
+        }
         UIStation.Class<MailBoxUI>().m_IsAcceptAllMail = true;
-        // Only the first mail is sent here, so this assumes the list holds at least one mail.
+        // Only the first mail is sent here.
         UIStation.Class<MailBoxUI>().m_NowSelectMailID = PlayerControl.CurrentControl.PlayerData.m_MailDataList[0].m_MailID;
         PlayerControl.CurrentControl.Send_DragonAcceptMail(PlayerControl.CurrentControl.PlayerData.m_MailDataList[0].m_MailID);//傳送伺服器
         // This message stays up while m_IsAcceptAllMail is true, because ErrMsgBGClickEvent will

@@ -208,6 +208,11 @@ public class ProfileTests
 			Assert.Equal("領取成功", Text("UI_020(Clone)/G02/L01"));
 			Assert.Null(Driver.Find("DragUI/G01/0"));
 			game.RunUntil(() => Text("G00/coin/L01") == "2000" && Text("G00/diamond/L01") == "25", "the other gifts");
+
+			// Claiming all from an empty mailbox sends nothing and leaves later messages closable.
+			game.Click("G02/MaskScreen");
+			game.Click("UI_020(Clone)/B01");
+			Assert.False(UIStation.Class<MailBoxUI>().m_IsAcceptAllMail);
 		}
 	}
 
