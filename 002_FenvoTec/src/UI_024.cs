@@ -52,8 +52,8 @@ public class UI_024 : UIControl
             UIStation.Class<MessageUI>().MessageShow("鑽石數量不足");
             return;
         }
-        //確認塞入的數值不為0
-        if (tempCoinNum == 0)
+        //確認塞入的數值大於0
+        if (tempCoinNum <= 0)
         {
             UIStation.Class<MessageUI>().MessageShow("請輸入鑽石數量");
             return;

@@ -313,6 +313,8 @@ public class ProfileTests
 			Toast(game, () => game.Click("UI_024(Clone)/B01"), "鑽石數量不足");
 			game.Type("diamond/InputDiamond", "0");
 			Toast(game, () => game.Click("UI_024(Clone)/B01"), "請輸入鑽石數量");
+			game.Type("diamond/InputDiamond", "-5");
+			Toast(game, () => game.Click("UI_024(Clone)/B01"), "請輸入鑽石數量");
 			game.Type("diamond/InputDiamond", "6");
 			Toast(game, () => game.Click("UI_024(Clone)/B01"), "金幣超出上限");
 			Assert.True(GameSession.Shown<ChangeCoinUI>());
