@@ -26,10 +26,12 @@ public class UI_Rule_Activity : UIControl
 			case eEventRuleType.Daren:
 				m_DarenTrans.gameObject.SetActive(true);
 				m_LiveTrans.gameObject.SetActive(false);
+				m_Activity_01.gameObject.SetActive(false);
 				break;
 			case eEventRuleType.Live:
 				m_DarenTrans.gameObject.SetActive(false);
 				m_LiveTrans.gameObject.SetActive(true);
+				m_Activity_01.gameObject.SetActive(false);
 				break;
 			case eEventRuleType.Activity01:
 				m_DarenTrans.gameObject.SetActive(false);
