@@ -225,6 +225,7 @@ public class UI_fights2 : UIControl
         m_GameZoneTrans.gameObject.SetActive(false);
         m_WaitZoneTrans.gameObject.SetActive(true);
         UpdateWaitInfo();                // 設定等待區域的介面物件資訊
+        UpdateRuleLabel();
     }
     // 目前為等待區域要顯示的資訊
     public void UpdateWaitInfo()
