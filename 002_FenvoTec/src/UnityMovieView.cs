@@ -219,9 +219,10 @@ public class UnityMovieView : MonoBehaviour
 				_error = e.Error.Message;
 			else if (e.Cancelled)
 				_error = "Cancelled";
-			// Result is read even after an error or cancel; Loading checks error first, so that
-			// value is then ignored.
-			_bytes = e.Result;
+			// Result is read only after success, since reading it after an error or cancel
+			// throws.
+			if (_error == null)
+				_bytes = e.Result;
 			_isDone = true;
 		}
 
