@@ -42,7 +42,7 @@ public class UnitySingletonPersistent<T> : MonoBehaviour where T : Component
         {
             _instance = this as T;
         }
-        else
+        else if (_instance != this as T)
         {
             // Duplicates are destroyed whole with their game object, so nothing else should sit on
             // it.
