@@ -121,6 +121,11 @@ public class UploadFile : MonoBehaviour {
 				}
 			}
 
+			// The last delimiter is turned into the closing "--boundary--" delimiter.
+			memStream.SetLength(memStream.Length - 2);
+			byte[] closingbytes = System.Text.Encoding.ASCII.GetBytes("--\r\n");
+			memStream.Write(closingbytes, 0, closingbytes.Length);
+
 			// The whole body is buffered in memory first so ContentLength can be set before the
 			// request stream is opened; the length cannot be set once writing has begun.
 			webRequest.ContentLength = memStream.Length;
@@ -147,6 +152,7 @@ public class UploadFile : MonoBehaviour {
 			// On success the server's body text is returned; a failure returns a message that
 			// starts with the local failure prefix. Callers tell the two apart only by the text.
 			httpStatusCode = streamReader.ReadToEnd();
+			httpWebResponse.Close();
 		}
 		catch (Exception ex)
 		{
@@ -210,6 +216,10 @@ public class UploadFile : MonoBehaviour {
 			// A null fileData throws here, before any request is sent.
 			memStream.Write(fileData, 0, fileData.Length);
 			memStream.Write(boundarybytes, 0, boundarybytes.Length);
+			// The last delimiter is turned into the closing "--boundary--" delimiter.
+			memStream.SetLength(memStream.Length - 2);
+			byte[] closingbytes = System.Text.Encoding.ASCII.GetBytes("--\r\n");
+			memStream.Write(closingbytes, 0, closingbytes.Length);
 			webRequest.ContentLength = memStream.Length;
 			memStream.Position = 0;
 			byte[] tempBuffer = new byte[memStream.Length];
@@ -230,6 +240,7 @@ public class UploadFile : MonoBehaviour {
 			Stream responseStream = httpWebResponse.GetResponseStream();
 			StreamReader streamReader = new StreamReader(responseStream, true);
 			httpStatusCode = streamReader.ReadToEnd();
+			httpWebResponse.Close();
 		}
 		catch (Exception ex)
 		{
@@ -281,6 +292,10 @@ public class UploadFile : MonoBehaviour {
 
 			byte[] boundarybytes = System.Text.Encoding.ASCII.GetBytes(string.Format("\r\n--{0}\r\n", boundary));
 			memStream.Write(boundarybytes, 0, boundarybytes.Length);
+			// The last delimiter is turned into the closing "--boundary--" delimiter.
+			memStream.SetLength(memStream.Length - 2);
+			byte[] closingbytes = System.Text.Encoding.ASCII.GetBytes("--\r\n");
+			memStream.Write(closingbytes, 0, closingbytes.Length);
 			webRequest.ContentLength = memStream.Length;
 			memStream.Position = 0;
 			byte[] tempBuffer = new byte[memStream.Length];
@@ -301,6 +316,7 @@ public class UploadFile : MonoBehaviour {
 			Stream responseStream = httpWebResponse.GetResponseStream();
 			StreamReader streamReader = new StreamReader(responseStream, true);
 			httpStatusCode = streamReader.ReadToEnd();
+			httpWebResponse.Close();
 		}
 		catch (Exception ex)
 		{
@@ -357,6 +373,10 @@ public class UploadFile : MonoBehaviour {
 
 			byte[] boundarybytes = System.Text.Encoding.ASCII.GetBytes(string.Format("\r\n--{0}\r\n", boundary));
 			memStream.Write(boundarybytes, 0, boundarybytes.Length);
+			// The last delimiter is turned into the closing "--boundary--" delimiter.
+			memStream.SetLength(memStream.Length - 2);
+			byte[] closingbytes = System.Text.Encoding.ASCII.GetBytes("--\r\n");
+			memStream.Write(closingbytes, 0, closingbytes.Length);
 			webRequest.ContentLength = memStream.Length;
 			memStream.Position = 0;
 			byte[] tempBuffer = new byte[memStream.Length];
