@@ -97,6 +97,12 @@ public class UploadPng : MonoBehaviour
 				}
 			}
 
+			//最后一个分界线改为结束分界线
+			memStream.SetLength(memStream.Length - 2);
+			memStream.Position = memStream.Length;
+			byte[] trailerbytes = System.Text.Encoding.UTF8.GetBytes("--\r\n");
+			memStream.Write(trailerbytes, 0, trailerbytes.Length);
+
 			webRequest.ContentLength = memStream.Length;
 			memStream.Position = 0;
 			byte[] tempBuffer = new byte[memStream.Length];
@@ -116,6 +122,7 @@ public class UploadPng : MonoBehaviour
 			Stream responseStream = webResponse.GetResponseStream();
 			StreamReader streamReader = new StreamReader(responseStream, true);
 			httpStatusCode = streamReader.ReadToEnd();
+			webResponse.Close();
 		}
 		catch (Exception)
 		{
