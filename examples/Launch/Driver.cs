@@ -11,7 +11,7 @@ public static class Driver
 	/// <summary>Sets the folders and starts the program from GameLaunch, as the phone's scene does.</summary>
 	public static GameObject Start(string projectDir, string persistentDir, string cacheDir)
 	{
-		string assets = Path.Combine(projectDir, "002_FenvoTec", "Assets");
+		string assets = Path.Combine(projectDir, "Assets");
 		Directory.CreateDirectory(persistentDir);
 		Directory.CreateDirectory(cacheDir);
 		EngineHost.Reset();

@@ -63,7 +63,7 @@ public partial class GameServer
 
 	partial void RegisterDuel()
 	{
-		_stages = ServerTable.Load(Path.Combine(ServerSetup.FindProjectDir(), "002_FenvoTec", "Assets", "_ART", "Dat"), "stage");
+		_stages = ServerTable.Load(Path.Combine(ServerSetup.FindProjectDir(), "Assets", "_ART", "Dat"), "stage");
 		On(9, 1, (c, r) => OnSearchEnemy(c, r, false));
 		On(9, 5, (c, r) => OnSearchEnemy(c, r, true));
 		On(9, 6, OnSureChallenge);

@@ -39,7 +39,7 @@ public partial class GameServer
 
 	partial void RegisterProfile()
 	{
-		string dat = Path.Combine(ServerSetup.FindProjectDir(), "002_FenvoTec", "Assets", "_ART", "Dat");
+		string dat = Path.Combine(ServerSetup.FindProjectDir(), "Assets", "_ART", "Dat");
 		_heads = ServerTable.Load(dat, "head");
 		On(2, 10, OnChangeTitle);
 		On(2, 11, OnDiamondsToCoins);

@@ -17,7 +17,7 @@ public partial class GameServer
 
 	partial void RegisterShop()
 	{
-		string dat = Path.Combine(ServerSetup.FindProjectDir(), "002_FenvoTec", "Assets", "_ART", "Dat");
+		string dat = Path.Combine(ServerSetup.FindProjectDir(), "Assets", "_ART", "Dat");
 		_skills = ServerTable.Load(dat, "skill");
 		_marquees = ServerTable.Load(dat, "marquee");
 		On(10, 1, OnSkillBegin);

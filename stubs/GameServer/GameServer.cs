@@ -61,7 +61,7 @@ public partial class GameServer
 
 	public void Start()
 	{
-		string dat = Path.Combine(ServerSetup.FindProjectDir(), "002_FenvoTec", "Assets", "_ART", "Dat");
+		string dat = Path.Combine(ServerSetup.FindProjectDir(), "Assets", "_ART", "Dat");
 		_levels = ServerTable.Load(dat, "level");
 		_titles = ServerTable.Load(dat, "name");
 		_mailTypes = ServerTable.Load(dat, "mailmsg");

@@ -7,7 +7,7 @@ public static class Program
 {
 	public static int Main(string[] args)
 	{
-		string assets = Path.Combine(ServerSetup.FindProjectDir(), "002_FenvoTec", "Assets");
+		string assets = Path.Combine(ServerSetup.FindProjectDir(), "Assets");
 		if (args.Length > 0 && args[0] == "--make-packs")
 		{
 			PackMaker.Make(assets);

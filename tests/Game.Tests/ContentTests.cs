@@ -117,7 +117,7 @@ public class ContentTests
 	[Fact]
 	public void SettingsStopAtAMissingKey()
 	{
-		byte[] config = File.ReadAllBytes(Path.Combine(TestEnv.ProjectDir, "002_FenvoTec", "Assets", "Resources", "Config.xml"));
+		byte[] config = File.ReadAllBytes(Path.Combine(TestEnv.ProjectDir, "Assets", "Resources", "Config.xml"));
 		try
 		{
 			AppSettings.LoadSettings(config);
@@ -137,7 +137,7 @@ public class ContentTests
 	{
 		string dir = TestEnv.NewFolder();
 		string persistent = Path.Combine(dir, "persistent");
-		string assets = Path.Combine(TestEnv.ProjectDir, "002_FenvoTec", "Assets");
+		string assets = Path.Combine(TestEnv.ProjectDir, "Assets");
 		FileServer server = ServerSetup.StartFileServer(assets);
 		try
 		{

@@ -16,7 +16,7 @@ public sealed class GameSession : IDisposable
 
 	public GameSession()
 	{
-		string assets = Path.Combine(TestEnv.ProjectDir, "002_FenvoTec", "Assets");
+		string assets = Path.Combine(TestEnv.ProjectDir, "Assets");
 		Files = ServerSetup.StartFileServer(assets);
 		Game = ServerSetup.StartGameServer(assets);
 		TestEnv.Start(Path.Combine(Dir, "persistent"), Path.Combine(Dir, "cache"));

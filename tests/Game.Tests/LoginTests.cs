@@ -112,7 +112,7 @@ public class LoginTests
 			game.Game.Stop();
 			game.RunUntil(GameSession.Shown<LoginUI>, "the login screen", 5f);
 
-			GameServer again = ServerSetup.StartGameServer(Path.Combine(TestEnv.ProjectDir, "002_FenvoTec", "Assets"));
+			GameServer again = ServerSetup.StartGameServer(Path.Combine(TestEnv.ProjectDir, "Assets"));
 			try
 			{
 				again.Command("player " + GameSession.TestUser + " 小明");

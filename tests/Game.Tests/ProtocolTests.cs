@@ -127,7 +127,7 @@ public class ProtocolTests
 	[Fact]
 	public void EachLoginResultShowsItsText()
 	{
-		string assets = Path.Combine(TestEnv.ProjectDir, "002_FenvoTec", "Assets");
+		string assets = Path.Combine(TestEnv.ProjectDir, "Assets");
 		FileServer files = ServerSetup.StartFileServer(assets);
 		GameServer game = ServerSetup.StartGameServer(assets);
 		try

@@ -11,7 +11,7 @@ public class UITests
 	{
 		string dir = TestEnv.NewFolder();
 		string persistent = Path.Combine(dir, "persistent");
-		string views = Path.Combine(TestEnv.ProjectDir, "002_FenvoTec", "Assets", "_ART", "UI", "Prefabs");
+		string views = Path.Combine(TestEnv.ProjectDir, "Assets", "_ART", "UI", "Prefabs");
 		Directory.CreateDirectory(Path.Combine(persistent, "UI"));
 		Directory.CreateDirectory(Path.Combine(persistent, "Atlas"));
 		foreach (string type in types)
