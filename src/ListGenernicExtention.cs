@@ -17,8 +17,8 @@ public static class ListGenernicExtention
 	public static void InsertionSort<T>(this List<T> list, Comparison<T> comparison)
 	{
 		// The list is sorted in place. Each element from index 1 onward is moved behind the
-		// nearest earlier element it compares less than or equal to. The result is ordered so that
-		// comparison(later, earlier) <= 0, and equal elements keep their order.
+		// nearest earlier element it compares greater than or equal to. The result is ordered so
+		// that comparison(later, earlier) >= 0, and equal elements keep their order.
 		for (int i = 1; i < list.Count; i++)
 		{
 			int j;
@@ -26,7 +26,7 @@ public static class ListGenernicExtention
 			for (j = i - 1; j >= 0; j--)
 			{
 				T cur = list[j];
-				if (comparison.Invoke(tmp, cur) <= 0)
+				if (comparison.Invoke(tmp, cur) >= 0)
 				{
 					// When j + 1 equals i, the remove and insert put the element back where it
 					// was.
@@ -35,7 +35,7 @@ public static class ListGenernicExtention
 					break;
 				}
 
-				// tmp compared greater than every earlier element, so it moves to the front.
+				// tmp compared less than every earlier element, so it moves to the front.
 				if (j == 0)
 				{
 					list.RemoveAt(i);

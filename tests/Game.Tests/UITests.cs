@@ -138,4 +138,15 @@ public class UITests
 		popups.Add(() => ran += "D");
 		Assert.Equal("ABCD", ran);
 	}
+
+	[Fact]
+	public void TheLoadingOfTheLowestKindIsOnTop()
+	{
+		LoadingUIModelList models = new LoadingUIModelList();
+		models.AddModel(LoadingKind.GameUI);
+		models.AddModel(LoadingKind.UpdateAndDownload);
+		LoadingUIModel top;
+		Assert.True(models.TryGetTopPriorityModle(out top));
+		Assert.Equal(LoadingKind.UpdateAndDownload, top.Kind);
+	}
 }
