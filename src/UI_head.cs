@@ -34,7 +34,8 @@ public class UI_head : UIControl
         m_Imagemanager = CommonObject<ImageManager>.Object;
         m_HeadIconDataList = TableData.GetList<R_HeadIcon>();
         // IDs below 101 are normal portraits and 101 or more are activity ones. The normal count
-        // starts at 1 for ID 0, which ShowIcon adds, and the pool is sized to the larger group.
+        // starts at 1 for ID 0, which ShowIcon adds, and the pool is sized to the larger group,
+        // plus one for the current portrait when ShowIcon adds it from the other tab.
         byte normalCount = 1;
         byte activityCount = 0;
         for (int i = 0; i < m_HeadIconDataList.Count; i++)
@@ -50,11 +51,11 @@ public class UI_head : UIControl
         }
         if (normalCount >= activityCount)
         {
-            m_InitObjNum = normalCount;
+            m_InitObjNum = (byte)(normalCount + 1);
         }
         else
         {
-            m_InitObjNum = activityCount;
+            m_InitObjNum = (byte)(activityCount + 1);
         }
         m_HeadIconTransList = new List<GameObject>();
         m_NowIconType = eIconType.Null;

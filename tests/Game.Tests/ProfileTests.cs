@@ -179,6 +179,16 @@ public class ProfileTests
 
 			Open<PlayerInfoUI>(game, "UI_head(Clone)/B00");
 			Assert.Equal("head_04", Sprite("UI_019(Clone)/G01/player"));
+
+			// Every normal icon allowed, and the portrait worn an activity one (which this server never gives):
+			// it leads the normal tab ahead of all seven.
+			Give(game, "count 24 2");
+			Give(game, "count 26 3");
+			game.RunUntil(() => PlayerControl.GetStateSignCount(24) == 2 && PlayerControl.GetStateSignCount(26) == 3, "the counts");
+			Data.LevelPicID = 101;
+			Open<ChangeHeadIconUI>(game, "UI_019(Clone)/G01/B04");
+			Assert.Equal("head_101", Sprite("ScrollView/Icon0/player_icon"));
+			Assert.Equal("head_06", Sprite("ScrollView/Icon7/player_icon"));
 		}
 	}
 
