@@ -25,8 +25,10 @@ public class NotifyResource : UnitySingletonPersistent<NotifyResource>, IWWWObse
 
 	void IWWWObserver.Callback(DownloadingProcess process, int tag)
 	{
-		// On error or a missing bundle the name stays in _downloaing, so GetNotify never asks for
-		// it again.
+		// On error or a missing bundle the name leaves _downloaing too, so a later GetNotify asks
+		// for it again; the queued callers stay queued until then.
+		string fileNameWithoutExtension = Path.GetFileNameWithoutExtension(process.url);
+		_downloaing.Remove(fileNameWithoutExtension);
 		if (process.error != null)
 		{
 			CommonFunction.DebugMsg($"WWWReturn Error!!!\n{process.error}");
@@ -38,7 +40,6 @@ public class NotifyResource : UnitySingletonPersistent<NotifyResource>, IWWWObse
 			TCommon.UnloadAssetBundle(process.www, process.assetBundle, isUloadImmediate: true);
 			return;
 		}
-		string fileNameWithoutExtension = Path.GetFileNameWithoutExtension(process.url);
 		object[] array = process.assetBundle.LoadAll();
 		Dictionary<string, object> dictionary = new Dictionary<string, object>();
 		object[] array2 = array;
@@ -56,7 +57,6 @@ public class NotifyResource : UnitySingletonPersistent<NotifyResource>, IWWWObse
 		{
 			_allWWW.Add(fileNameWithoutExtension, dictionary);
 		}
-		_downloaing.Remove(fileNameWithoutExtension);
 		ReturnNotify(fileNameWithoutExtension, dictionary);
 	}
 
