@@ -300,13 +300,13 @@ namespace FenvoTec
                         if (!_fight.IsShowQuestion[i + 1])
                         {
                             _GoButtons[i].SetActive(false);
+                            // 設定被封印的選項的動畫位置.
+                            _GoParticles[2].transform.localPosition = _GoButtons[i].transform.localPosition;
+                            _GoParticles[2].SetActive(true);
                             continue;
                         }
                         
                         _GoButtons[i].SetActive(true);
-                        // 設定被封印的選項的動畫位置.
-                        _GoParticles[2].transform.localPosition = _GoButtons[i].transform.localPosition;
-                        _GoParticles[2].SetActive(true);
                     }
                     break;
                 default:
