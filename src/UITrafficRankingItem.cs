@@ -81,9 +81,9 @@ public class UITrafficRankingItem : MonoBehaviour
             }
             else
             {
-                // Without an effect, the sprite shows the current stage's icon instead of the
-                // title's picture. It is hidden when the rank number is 0.
-                this.m_TitleNameSprite.LoadSprite(CommonObject<DarenStage>.Object.StageData.Icon);
+                // Without an effect, the sprite shows the title's picture. It is hidden when the
+                // rank number is 0.
+                this.m_TitleNameSprite.LoadSprite(iTitleRowData.PicName);
                 this.m_TitleNameSprite.gameObject.SetActive(iData.mRankNo == 0 ? false : true);
             }
         }
