@@ -50,10 +50,10 @@ public class UI_Daren_Traffic : UIControl
         GetObject(tf, "Badou/C01", out _GoBadou[2]);
         GetObject(tf, "Badou/C01/C02", out _GoBadou[3]);
 
-        // Badou is moved to the origin and then parented under Button04, so it ends up at
+        // Badou is parented under Button04 and then moved to its origin, so it ends up at
         // Button04's position.
-        _GoBadou[1].transform.localPosition = Vector3.zero;
         _GoBadou[1].transform.parent = _GoBadou[0].transform;
+        _GoBadou[1].transform.localPosition = Vector3.zero;
 
         UIEventListener.Get(_GoCancel).onClick = delegate(GameObject go)
         {
