@@ -321,7 +321,7 @@ public class UploadFile : MonoBehaviour {
 		catch (Exception ex)
 		{
 			//返回错误信息
-			httpStatusCode = ex.Message;
+			httpStatusCode = "上傳失敗：" + ex.Message;
 			if (httpWebResponse != null)
 			{
 				httpWebResponse.Close();
